@@ -1,0 +1,129 @@
+using UnityEngine;
+
+/// <summary>
+/// Shows the daily bonus popup on start when no claim has been recorded yet, or when the last claim
+/// is more than 24 hours old.
+/// </summary>
+public class CheckDailyBonuns : MonoBehaviour
+{
+
+
+    public GameObject DailyBonus;
+
+
+
+    private DailyBonusUiController refDailyBonusUIController;
+
+    void Start()
+    {
+        // Local time. It is stored with DateTime.ToString and parsed back with Convert.ToDateTime,
+        // and both use the current culture.
+        System.DateTime tempDate = System.DateTime.Now;
+        // "HasLogin" is written only in RewardCollected, so the popup opens on every start until
+        // the first reward is claimed.
+        if (!PlayerPrefs.HasKey("HasLogin"))
+        {
+            print("user has login first time");
+
+            PlayerPrefs.SetString("LoginDayTime", tempDate.ToString());
+            
+            print("use is login first time . give reward");
+            
+            ShowDailyBonusPopUp();
+            ShowRewardButton();
+            
+        }
+        else
+        {
+
+            print("pprevious time is :  " + System.Convert.ToDateTime(PlayerPrefs.GetString("LoginDayTime")));
+
+            System.TimeSpan diff1 = tempDate - System.Convert.ToDateTime(PlayerPrefs.GetString("LoginDayTime"));
+
+
+            print("time difference is : " + diff1.Hours + " dfsd" +diff1.TotalHours + "days : " + diff1.TotalDays);
+
+
+            // TotalDays > 1 is the same test as TotalHours > 24, so a gap of exactly 24 hours or
+            // less shows nothing.
+            if (diff1.TotalHours > 24 || diff1.TotalDays > 1)
+            {
+                print("it is login after 24 hours");
+                ShowDailyBonusPopUp();
+                ShowRewardButton();
+
+            }
+        }
+
+        
+    }
+
+
+    private void Awake()
+    {
+        refDailyBonusUIController = DailyBonus.GetComponent<DailyBonusUiController>();  
+        
+        
+        
+    }
+
+
+    // Update is called once per frame
+    void Update()
+    {
+        
+    }
+
+    public void ShowDailyBonusPopUp()
+    {
+
+        DailyBonus.SetActive(true);
+    }
+
+    public void ShowRewardButton()
+    {
+        if(refDailyBonusUIController != null)
+        {
+            refDailyBonusUIController.ActiveRewardImage();
+        }
+       
+    }
+
+
+    public int CurrentGiftStatus()
+    {
+        int tempCurrentGiftcollected =  PlayerPrefs.GetInt("CurrentGiftCollected" , 0);
+        print("current gift status is : " + tempCurrentGiftcollected);
+        return tempCurrentGiftcollected;
+        
+    }
+
+    public void RewardCollected(int reward)
+    {
+
+        PlayerPrefs.SetInt("HasLogin" , 0); // this is use to check whether daily bonus has been collected or not
+
+        int TempcurrentGift = PlayerPrefs.GetInt("CurrentGiftCollected", 0);
+        PlayerPrefs.SetInt("CurrentGiftCollected", TempcurrentGift + 1);
+
+
+        GetComponent<GameController>().UpdateCash(reward);
+
+        // The index wraps after the seventh claim: a stored value of 6 was just written as 7 and
+        // is reset here to 0.
+        if (TempcurrentGift >= 6)
+        {
+            PlayerPrefs.SetInt("CurrentGiftCollected", 0);
+        }
+
+        // The 24-hour wait counts from the claim, not from the app start.
+        ResetTime();
+    }
+
+    public void ResetTime()
+    {
+        System.DateTime tempDate = System.DateTime.Now;
+
+        PlayerPrefs.SetString("LoginDayTime", tempDate.ToString());
+    }
+}

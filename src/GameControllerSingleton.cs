@@ -1,0 +1,6 @@
+/// <summary>
+/// Access point for the shared scene instance through Singleton.
+/// </summary>
+public class GameControllerSingleton : Singleton<GameControllerSingleton> {
+
+}
