@@ -104,6 +104,10 @@ public class GamePlayController : MonoBehaviour
 
         level = Constants.levelSelected;
 
+        // A new mission: the timer counts again and starts when the gun picker closes.
+        isOver = false;
+        FindObjectOfType<GunSelectionScript>().GunSelectionClicked += GameStart;
+
         // The target count is read from "GP" plus the stored GPTarget name and is 0 when that key
         // is absent.
         total_target = PlayerPrefs.GetInt("GP" + PlayerPrefs.GetString("GPTarget"));
@@ -268,8 +272,8 @@ public class GamePlayController : MonoBehaviour
     }
 
     /// <summary>
-    /// Even-numbered levels flag the rate-us popup and odd ones the remove-ads offer. Flags and
-    /// isOver are static, so they remain set after the scene changes.
+    /// Even-numbered levels flag the rate-us popup and odd ones the remove-ads offer. The flags are
+    /// static, so they remain set after the scene changes; Awake clears isOver for the next mission.
     /// </summary>
     private IEnumerator OnGameUp()
     {

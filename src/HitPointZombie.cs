@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.AI;
-using UnityEngine.Playables;
 
 /// <summary>
 /// Placed on a zombie body part. Forwards damage to the FSMBehavior or FSMBossBehaviour on the

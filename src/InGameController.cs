@@ -37,7 +37,7 @@ public class InGameController : MonoBehaviour {
         }
 	}
 	
-	void LoadAll()
+	public void LoadAll()
 	{
 		inputcontroller.SetInitailReferences ();
 		UpdateWeaponIndex ();

@@ -1,0 +1,6 @@
+/// <summary>
+/// An insect enemy: the zombie state machine, alerted by the level manager.
+/// </summary>
+public class InsectController : FSMBehavior
+{
+}

@@ -1,0 +1,6 @@
+// Stand-in for the first-person controller package's VisibleBody (only referenced).
+using UnityEngine;
+
+public class VisibleBody : MonoBehaviour
+{
+}
