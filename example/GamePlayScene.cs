@@ -150,9 +150,13 @@ public static class GamePlayScene
     }
 
     // The gun picker: buttons in the order Shotgun, MP5, M4, AK47, each named after its unlock key.
+    // The buttons stay outside GunSelectionPanel: on a first run Start hides the panel and then
+    // reads each button's child Text, which GetComponentInChildren does not find under an
+    // inactive object.
     static GunSelectionScript GunSelection(GameObject go)
     {
-        GameObject panel = Obj("GunSelectionPanel", go.transform);
+        GameObject picker = Obj("GunSelectionPanel", go.transform);
+        GameObject panel = Obj("GunButtons", go.transform);
         string[] keys = { "shotgun", "mp5", "m4", "ak47" };
         Button[] buttons = new Button[4];
         Image[] images = new Image[4];
@@ -169,14 +173,16 @@ public static class GamePlayScene
         }
         GunSelectionScript g = Add<GunSelectionScript>(go, s =>
         {
-            s.GunSelectionPanel = panel;
+            s.GunSelectionPanel = picker;
+            // The countdown shows inside the picker, so it goes when the picker closes.
+            s.LoadingPanel = Obj("LoadingPanel", picker.transform, false);
+            s.LoadingCounter = Obj("LoadingCounter", s.LoadingPanel.transform).AddComponent<Text>();
             s.Buttons = buttons;
             s.ButtonsColor = new[] { Asset<Sprite>("ButtonLocked"), Asset<Sprite>("ButtonUnlocked") };
             s.SpriteReference = images;
             s.DefaultSprite = defaults;
             s.PurchaseSprite = skins;
         });
-        g.LoadingPanel.SetActive(false);
         return g;
     }
 

@@ -79,9 +79,7 @@ public static class MenuScene
             days.Add(Add<Button>(day));
             amounts.Add(100 * (i + 1));
         }
-        GameObject coinsEffect = Obj("CoinsEffect");
-        Add<ParticleSystem>(coinsEffect);
-        Prefab(coinsEffect);
+        GameObject coinsEffect = Prefab(Obj("CoinsEffect"));
         Add<DailyBonusUiController>(daily, d => { d.RewardImages = days; d.RewardAmount = amounts; d.CoinsEffect = coinsEffect; });
 
         // Prefabs: exit popup, free cash, reward screens, loading screen.

@@ -80,7 +80,8 @@ public static class Commands
         if (comp == null) { output.WriteLine(p[1] + " has no " + typeName); return; }
         string arg = p.Length > 3 ? string.Join(" ", p.Skip(3)) : null;
         MethodInfo m = comp.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
-            .Where(x => x.Name == methodName).OrderBy(x => x.GetParameters().Length)
+            .Where(x => x.Name == methodName).OrderBy(x => arg == null ? 0 : Fit(arg, x.GetParameters().FirstOrDefault()))
+            .ThenBy(x => x.GetParameters().Length)
             .FirstOrDefault(x => arg == null ? x.GetParameters().All(q => q.IsOptional) : x.GetParameters().Length >= 1);
         if (m == null) { output.WriteLine(typeName + " has no public method " + methodName + (arg == null ? "()" : "(arg)")); return; }
         ParameterInfo[] ps = m.GetParameters();
@@ -94,6 +95,16 @@ public static class Commands
     {
         for (; t != null; t = t.BaseType) if (t.Name == name) return true;
         return false;
+    }
+
+    // How well ARG fits an overload's first parameter: its own type, a number for a number, then text.
+    static int Fit(string arg, ParameterInfo q)
+    {
+        if (q == null) return 9;
+        object v = Convert(arg, typeof(object));
+        if (q.ParameterType.IsInstanceOfType(v)) return 0;
+        if (v is int && q.ParameterType == typeof(float)) return 1;
+        return q.ParameterType == typeof(string) ? 2 : 3;
     }
 
     // ARG as int, float, bool or text, then as the parameter's type.
@@ -122,7 +133,7 @@ public static class Commands
         Text text = go.GetComponent<Text>();
         if (text != null) s += " \"" + text.text + "\"";
         Image image = go.GetComponent<Image>();
-        if (image != null) s += " fill=" + image.fillAmount.ToString("0.##", Inv);
+        if (image != null) s += " fill=" + image.fillAmount.ToString("0.##", Inv) + (image.color.a < 1 ? " color.a=" + image.color.a.ToString("0.##", Inv) : "");
         Button button = go.GetComponent<Button>();
         if (button != null) s += " interactable=" + button.interactable;
         CanvasGroup group = go.GetComponent<CanvasGroup>();

@@ -64,7 +64,7 @@ public static class SceneKit
 
     static bool IsData(Type t)
     {
-        return t.IsClass && t.IsSerializable && !t.IsArray && t != typeof(string) && !typeof(UnityEngine.Object).IsAssignableFrom(t)
+        return t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && !t.IsArray && t != typeof(string) && !typeof(UnityEngine.Object).IsAssignableFrom(t)
             && !typeof(Delegate).IsAssignableFrom(t) && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null
             && t.Assembly != typeof(object).Assembly;
     }

@@ -16,7 +16,6 @@ public static class SplashScene
         FadeInController fadeInCtl = Add<FadeInController>(fadeIn, c => c.enabled = false);
         TweenScale scaler = Add<TweenScale>(Obj("Logo", canvas), t => t.enabled = false);
         GameObject particles = Obj("Particles", canvas, false);
-        Add<ParticleSystem>(particles);
         Add<splash>(Obj("Splash", canvas), s =>
         {
             s.fadeOut = fadeOutCtl;
