@@ -171,9 +171,6 @@ public class GameController : MonoBehaviour {
 				PlayerPrefs.SetInt ("curr_xp", remXp);
 				currentXp = PlayerPrefs.GetInt ("curr_xp");
 
-				// Redraws XP with the old target before the level changes. The lines after the
-				// table reload then show the new target.
-				setHeaderUI ("xp", 0);
 				setHeaderUI ("lvl", 1);
 				TextAsset curr = Resources.Load ("CustomData/PlayerLevels") as TextAsset;
 				// Runs after the level is raised, because the lookup uses the saved "curr_lvl".
@@ -181,6 +178,8 @@ public class GameController : MonoBehaviour {
 				nextTargetXp = xpNeeded;
 				xpText.text = currentXp.ToString () + "/" + nextTargetXp.ToString ();
 				xpBar.fillAmount = currentXp * 1f / nextTargetXp;
+				// Redraws XP against the new target, carrying on while the surplus still fills it.
+				setHeaderUI ("xp", 0);
 			}
 		}
 		if (type == "gold") {

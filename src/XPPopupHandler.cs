@@ -68,6 +68,8 @@ public class XPPopupHandler : MonoBehaviour {
                 yield return null;
             }
 
+            // The rest of the reward beyond the bar, counted into the new rank.
+            targetXPVal = Constants.currentXP + xpReward - Constants.GetRequiredXP();
             Constants.currentLevel++;
 
             PlayerPrefs.SetInt("Level", Constants.currentLevel);
@@ -79,9 +81,6 @@ public class XPPopupHandler : MonoBehaviour {
             xpBar.fillAmount = 0;
 
             tempVal = 0;
-            // Leftover is whatever the reward counter had not yet counted down while the first bar
-            // filled, not the exact remainder.
-            targetXPVal = (int)rewardTemp;
 
             while (xpValToShow != targetXPVal)
             {
