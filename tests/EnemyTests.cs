@@ -104,4 +104,72 @@ public class EnemyTests : GameTest
         Assert.Equal(80, player.hitPoints);
         Assert.Empty(EngineHost.Errors);
     }
+
+    [Fact]
+    public void DifficultyRaisesTheDamageTheAttackDeals()
+    {
+        Constants.difficulty = 2;
+        Play(2);
+        Assert.Equal(15, Enemy("L2S0_Zombie1").attackDamage);
+        Constants.difficulty = 3;
+        Play(2);
+        Do("call L2S0_Zombie2_Head HitPointZombie.ApplyDamage 25");
+        var z = Enemy("L2S0_Zombie1");
+        Assert.Equal(20, z.attackDamage);
+        UntilAttack(z);
+        Do("wait 0.5");
+        Assert.Equal(80, Find<FPSPlayer>().hitPoints);
+    }
+
+    [Fact]
+    public void DamageRulesForBombPartsGrenadesHitReactionsAndTheDead()
+    {
+        Play(2);
+        var z = Enemy("L2S0_Zombie1");
+        var anim = z.GetComponent<Animator>();
+        var body = Obj("L2S0_Zombie1_Body").GetComponent<HitPointZombie>();
+        var head = Obj("L2S0_Zombie1_Head").GetComponent<HitPointZombie>();
+        body.isBombDie = true;
+        body.ApplyDamage(25f);
+        Assert.Equal(100, z.TotalHealth);
+        body.ApplyDamage(true); // the grenade form deals Damage, bomb part or not
+        Assert.Equal(75, z.TotalHealth);
+        Assert.Equal(z.hitTrg, anim.GetFloat("HitType"));
+        head.ApplyDamage(30f, true); // a grenade on the head is no head shot
+        Assert.Equal(45, z.TotalHealth);
+        Assert.NotEqual("Head Shot", Find<GamePlayController>().hitText.text);
+
+        UntilAttack(z);
+        head.ApplyDamage(5f, true);
+        Assert.Equal(1, anim.GetFloat("HitType")); // hit mid-attack
+        Do("wait 1.8");
+        Assert.False(z.GetComponent<NavMeshAgent>().isStopped);
+
+        head.ApplyDamage(10f);
+        Assert.True(z.Dead);
+        head.ApplyDamage(10f);
+        body.ApplyDamage(true);
+        Assert.Equal(0, z.TotalHealth);
+        Assert.Equal(30, PlayerPrefs.GetInt("XPReward"));
+        Assert.Equal(1, Find<uh_LevelManager>().totalEnemyDie);
+        Assert.Equal("20", Find<GamePlayController>().scoreTxt.text);
+    }
+
+    [Fact]
+    public void EveryEnemyKindTheLevelWakesChasesWhenAlerted()
+    {
+        Play(1);
+        Do("wait 5.5");
+        Assert.Equal(State.Chase, Enemy("L1S0_Zombie1").currentState);
+        Assert.Equal(State.Chase, Enemy("L1S0_Sniper2").currentState);
+        Do("call L1S0_Zombie1_Head HitPointZombie.ApplyDamage 25", "call L1S0_Sniper2_Head HitPointZombie.ApplyDamage 25",
+            "wait 1.5", "call LevelManager uh_LevelManager.NextStepPopupContinue", "call LevelManager uh_LevelManager.StartNextStep", "wait 0.5");
+        var boss = Enemy("L1S1_Boss1");
+        var insect = Enemy("L1S1_Insect2");
+        Assert.Equal(State.Idle, boss.currentState);
+        Do("wait 0.6");
+        Assert.Equal(State.Chase, boss.currentState);
+        Assert.Equal(State.Chase, insect.currentState);
+        Assert.Empty(EngineHost.Errors);
+    }
 }
