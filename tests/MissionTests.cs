@@ -224,8 +224,11 @@ public class MissionTests : GameTest
         Assert.Equal("Mission Complete", Text("LevelStatusText"));
         Assert.Equal("true", PlayerPrefs.GetString("Level_Completed"));
         Assert.Equal("GameUp", PlayerPrefs.GetString("GameStatus"));
-        EngineHost.Run(7f);
+        EngineHost.Run(3f);
+        Assert.Equal("Great shooting! Lets get you loaded up for what's coming up next!", Text("LevelStatusMsg"));
+        EngineHost.Run(4f);
         Assert.Equal("Main", EngineHost.LoadedScene);
+        Assert.Empty(EngineHost.Errors);
     }
 
     [Fact]
@@ -276,6 +279,7 @@ public class MissionTests : GameTest
         Assert.Equal("GameOver", PlayerPrefs.GetString("GameStatus"));
         EngineHost.Run(1f);
         Assert.Equal("00:4:59", Text("GameTimerTxt"));
+        Assert.Empty(EngineHost.Errors);
     }
 
     [Fact]
