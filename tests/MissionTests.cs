@@ -7,9 +7,6 @@ using static FSMBehavior;
 // The mission jobs (14-18, 22-28) through the example's GamePlay scene, and the rules they rest on.
 public class MissionTests : GameTest
 {
-    // GameTest's reset leaves statics at 0 (the type initializer does not run again): the MP5 as at start.
-    public MissionTests() { Constants.currentSelectedGun = 1; }
-
     // Loads GamePlay at that level index (-1: Constants.levelSelected) and runs it for a while.
     static void Play(int level, float seconds)
     {
