@@ -352,6 +352,7 @@ public class MissionTests : GameTest
         Assert.Equal("NONE", PlayerPrefs.GetString("GameStatus"));
         EngineHost.Run(0.1f);
         Assert.Equal("Main", EngineHost.LoadedScene);
+        Assert.Equal(1, Time.timeScale);
     }
 
     [Fact]
