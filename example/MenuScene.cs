@@ -123,6 +123,12 @@ public static class MenuScene
             s.buttonImages = new[] { Asset<Sprite>("locked"), Asset<Sprite>("unlocked") };
             s.ButtonsRef = storeButtons;
             s.Prices = prices;
+            // The store's popups sit beside the pages, so the skin page (which hides the store) shows them too.
+            s.NotEnoughMoney = Obj("NotEnoughMoney", ui);
+            s.PurchaseTimeUp = Obj("PurchaseTimeUp", ui);
+            s.ItemName = Add<Text>(Obj("ItemName", s.PurchaseTimeUp.transform));
+            s.EarnedCash = Obj("EarnedCash", ui);
+            s.VideoNotAvaible = Obj("VideoNotAvaible", ui);
         });
         foreach (GameObject popup in new[] { storeUI.NotEnoughMoney, storeUI.PurchaseTimeUp, storeUI.EarnedCash, storeUI.VideoNotAvaible })
             popup.SetActive(false);

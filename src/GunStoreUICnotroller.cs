@@ -250,7 +250,6 @@ public class GunStoreUICnotroller : MonoBehaviour
 			int tempToPut = GunStoreController.Instance.GetGrenadeCount ();
 			PlayerPrefs.SetInt ("GrenadeCount", 5 + tempToPut);
 			FindObjectOfType<GunStoreUICnotroller> ().UpdateAll ();
-			return;
 		}
 		if (AdsManager.Instance) {
 			AdsManager.Instance.OnRewardedVideoCallBack -= Instance_OnRewardedVideoCallBack;

@@ -95,7 +95,7 @@ public class InventoryHandler : MonoBehaviour {
 
 	void SetInitialReferences () {
 
-		if (!PlayerPrefs.HasKey ("mp5")) {
+		if (!PlayerPrefs.HasKey ("mp5_Skin0")) {
 			PlayerPrefs.SetString ("mp5", "unlocked");
 			PlayerPrefs.SetString ("mp5_Skin0", "unlocked");
 			PlayerPrefs.SetString ("m4_Skin0", "unlocked");
@@ -196,8 +196,8 @@ public class InventoryHandler : MonoBehaviour {
 	void SetSpecs () {
 
 		//Set Damage
-		guns[currentGun].damage = PlayerPrefs.GetFloat (guns [currentGun].gunName + "Damage", 0);
-		guns[currentGun].range = PlayerPrefs.GetFloat (guns [currentGun].gunName + "Range", 0);
+		guns[currentGun].damage = PlayerPrefs.GetFloat (guns [currentGun].gunName + "Damage", guns [currentGun].damage);
+		guns[currentGun].range = PlayerPrefs.GetFloat (guns [currentGun].gunName + "Range", guns [currentGun].range);
 
 		damageBar.fillAmount = (guns[currentGun].damage / 100);
 		rangeBar.fillAmount =  (guns[currentGun].range / 200);
@@ -257,7 +257,7 @@ public class InventoryHandler : MonoBehaviour {
 		damageUpgradeViaAdPopup.SetActive(false);
 		rangeUpgradeViaAdPopup.SetActive(false);
 
-		GunPressed (currentGun);
+		GunPressed (currentGun + 1);
 	}
 
 	public void LowCashPopupYes () {
@@ -267,7 +267,7 @@ public class InventoryHandler : MonoBehaviour {
 			AdsManager.Instance.PurchaseProduct (guns [currentGun].gunName);
 		}
 
-		GunPressed (currentGun);
+		GunPressed (currentGun + 1);
 		lowCashPopup.SetActive (false);
 	}
 
@@ -502,7 +502,7 @@ public class InventoryHandler : MonoBehaviour {
 		damageUpgradeViaAdPopup.SetActive(false);
 		ammoUpgradeViaAdPopup.SetActive(false);
 
-		GunPressed (currentGun);
+		GunPressed (currentGun + 1);
 	}
 
 	void OnDisable () {
@@ -601,7 +601,7 @@ public class InventoryHandler : MonoBehaviour {
 	public void SkinLowCashNo () {
 		MainMenuController.Instance.PlayButtonSound();
 		unlockSkinWithAd.SetActive(false);
-		GunPressed(currentGun);
+		GunPressed(currentGun + 1);
 	}
 
 	public void BuySkin () {
