@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Reflection.Emit;
 using UnityEngine;
 using Xunit;
 
@@ -22,10 +23,20 @@ public abstract class GameTest : IDisposable
             if (type.ContainsGenericParameters) continue;
             foreach (var f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
                 if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-            type.TypeInitializer?.Invoke(null, null);
+            if (type.TypeInitializer != null) Rerun(type.TypeInitializer);
         }
         Commands.RegisterScenes();
         Console.SetOut(Log);
+    }
+
+    // Runs a static constructor again (reflection's Invoke skips one that has run).
+    static void Rerun(ConstructorInfo cctor)
+    {
+        var method = new DynamicMethod("cctor", null, Type.EmptyTypes, cctor.Module, true);
+        var il = method.GetILGenerator();
+        il.Emit(OpCodes.Call, cctor);
+        il.Emit(OpCodes.Ret);
+        ((Action)method.CreateDelegate(typeof(Action)))();
     }
 
     public void Dispose() { Console.SetOut(console); }

@@ -4,16 +4,6 @@ using Xunit;
 // Jobs 10-12: the gun store, the skin store and the inventory of the menu scene.
 public class StoreTests : GameTest
 {
-    // GameTest's reset leaves Constants' arrays null (TypeInitializer.Invoke does not rerun a run .cctor): rerun it.
-    public StoreTests()
-    {
-        var dm = new System.Reflection.Emit.DynamicMethod("cctor", null, System.Type.EmptyTypes, typeof(Constants).Module, true);
-        var il = dm.GetILGenerator();
-        il.Emit(System.Reflection.Emit.OpCodes.Call, typeof(Constants).TypeInitializer);
-        il.Emit(System.Reflection.Emit.OpCodes.Ret);
-        dm.Invoke(null, null);
-    }
-
     static void Menu()
     {
         EngineHost.LoadSceneNow("MainMenu");
