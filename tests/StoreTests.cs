@@ -209,12 +209,19 @@ public class StoreTests : GameTest
         Press("Inventory InventoryHandler.BuySkin");
         Assert.Equal("unlocked", PlayerPrefs.GetString("shotgun_Skin1"));
         Assert.Equal(0, PlayerPrefs.GetInt("TotalCoins"));
-        Press("Inventory InventoryHandler.SelectGun");
-        Assert.Equal(2, Constants.currentSelectedGun);
-        Assert.Equal("Applied", PlayerPrefs.GetString("shotgun_SkinApplied1"));
-        Assert.Same(h.guns[1].skinTextures[1].skinTexture[0], h.guns[1].mats[0].mainTexture);
         // A locked gun unlocks with a video.
         Press("Inventory InventoryHandler.GunPressed 3", "Inventory InventoryHandler.UnlockWithAd");
         Assert.Equal("unlocked", PlayerPrefs.GetString("m4"));
+        Press("Inventory InventoryHandler.GunPressed 2", "Inventory InventoryHandler.SkinButtonPressed 1", "Inventory InventoryHandler.SelectGun");
+        Assert.Equal(2, Constants.currentSelectedGun);
+        Assert.Equal("Applied", PlayerPrefs.GetString("shotgun_SkinApplied1"));
+        // Back in the menu the chosen gun shows with its applied skin.
+        EngineHost.Run(0.1f);
+        Menu();
+        h = Find<InventoryHandler>();
+        Assert.Equal("SHOTGUN", h.gunNameText.text);
+        Assert.Same(h.guns[1].skinTextures[1].skinTexture[0], h.guns[1].mats[0].mainTexture);
+        Assert.True(h.selectButton.activeSelf);
+        Assert.Empty(EngineHost.Errors);
     }
 }
