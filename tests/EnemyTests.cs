@@ -6,14 +6,6 @@ using State = FSMBehavior.FSMState;
 // Jobs 19-21 (zombie AI, damage and death, attacks on the player) through the GamePlay scene.
 public class EnemyTests : GameTest
 {
-    // Loads the mission at LEVEL; its first enemy group wakes on the first frame.
-    static void Play(int level)
-    {
-        GamePlayScene.Level = level;
-        EngineHost.LoadSceneNow("GamePlay");
-        Do("wait 0.1");
-    }
-
     static FSMBehavior Enemy(string name) { return Obj(name).GetComponent<FSMBehavior>(); }
 
     // Frames until the zombie's attack state starts (at most 15 s).
@@ -25,7 +17,7 @@ public class EnemyTests : GameTest
     [Fact]
     public void AlertedZombieChasesAttacksChasesAgainAndIdlesOnPlayerDeath()
     {
-        Play(2);
+        Play(2, 0.1f);
         var z = Enemy("L2S0_Zombie1");
         var anim = z.GetComponent<Animator>();
         var player = Find<FPSPlayer>();
@@ -58,7 +50,7 @@ public class EnemyTests : GameTest
     [Fact]
     public void BodyHitHurtsAndHeadShotKillsWithRewards()
     {
-        Play(2);
+        Play(2, 0.1f);
         Do("wait 6");
         var z = Enemy("L2S0_Zombie1");
         Do("call L2S0_Zombie1_Body HitPointZombie.ApplyDamage 25", "wait 0.1");
@@ -88,7 +80,7 @@ public class EnemyTests : GameTest
     [Fact]
     public void AttackHitsOncePerLoopInsideTheWindowAndHandTouchesPlayer()
     {
-        Play(2);
+        Play(2, 0.1f);
         Do("call L2S0_Zombie2_Head HitPointZombie.ApplyDamage 25"); // one attacker left
         var z = Enemy("L2S0_Zombie1");
         var player = Find<FPSPlayer>();
@@ -109,10 +101,10 @@ public class EnemyTests : GameTest
     public void DifficultyRaisesTheDamageTheAttackDeals()
     {
         Constants.difficulty = 2;
-        Play(2);
+        Play(2, 0.1f);
         Assert.Equal(15, Enemy("L2S0_Zombie1").attackDamage);
         Constants.difficulty = 3;
-        Play(2);
+        Play(2, 0.1f);
         Do("call L2S0_Zombie2_Head HitPointZombie.ApplyDamage 25");
         var z = Enemy("L2S0_Zombie1");
         Assert.Equal(20, z.attackDamage);
@@ -124,7 +116,7 @@ public class EnemyTests : GameTest
     [Fact]
     public void DamageRulesForBombPartsGrenadesHitReactionsAndTheDead()
     {
-        Play(2);
+        Play(2, 0.1f);
         var z = Enemy("L2S0_Zombie1");
         var anim = z.GetComponent<Animator>();
         var body = Obj("L2S0_Zombie1_Body").GetComponent<HitPointZombie>();
@@ -158,7 +150,7 @@ public class EnemyTests : GameTest
     [Fact]
     public void EveryEnemyKindTheLevelWakesChasesWhenAlerted()
     {
-        Play(1);
+        Play(1, 0.1f);
         Do("wait 5.5");
         Assert.Equal(State.Chase, Enemy("L1S0_Zombie1").currentState);
         Assert.Equal(State.Chase, Enemy("L1S0_Sniper2").currentState);

@@ -51,4 +51,16 @@ public abstract class GameTest : IDisposable
 
     protected static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
     protected static GameObject Obj(string name) { return GameObject.Find(name); }
+    protected static string Text(string name) { return Obj(name).GetComponent<UnityEngine.UI.Text>().text; }
+
+    // Loads the menu and runs it for a while.
+    protected static void Menu(float seconds = 0.5f) { EngineHost.LoadSceneNow("MainMenu"); EngineHost.Run(seconds); }
+
+    // Loads GamePlay at that level index (-1: Constants.levelSelected) and runs it for a while.
+    protected static void Play(int level, float seconds)
+    {
+        GamePlayScene.Level = level;
+        EngineHost.LoadSceneNow("GamePlay");
+        EngineHost.Run(seconds);
+    }
 }

@@ -7,8 +7,6 @@ using Xunit;
 // Menu jobs 3-9 and 13 through the example's MainMenu scene.
 public class MenuTests : GameTest
 {
-    static void Menu(float seconds = 0.5f) { EngineHost.LoadSceneNow("MainMenu"); EngineHost.Run(seconds); }
-    static string Text(string obj) { return Obj(obj).GetComponent<Text>().text; }
     static bool Clickable(int day) { return Obj("Day" + day).GetComponent<Button>().interactable; }
     static float Alpha(string page) { return Obj(page).GetComponent<CanvasGroup>().alpha; }
 

@@ -7,16 +7,7 @@ using static FSMBehavior;
 // The mission jobs (14-18, 22-28) through the example's GamePlay scene, and the rules they rest on.
 public class MissionTests : GameTest
 {
-    // Loads GamePlay at that level index (-1: Constants.levelSelected) and runs it for a while.
-    static void Play(int level, float seconds)
-    {
-        GamePlayScene.Level = level;
-        EngineHost.LoadSceneNow("GamePlay");
-        EngineHost.Run(seconds);
-    }
-
     static void Call(string line) { Assert.Equal("", Do("call " + line)); }
-    static string Text(string name) { return Obj(name).GetComponent<Text>().text; }
     static void Kill(string zombie) { Call(zombie + "_Body HitPointZombie.ApplyDamage 100"); }
     static FSMState State(string zombie) { return Obj(zombie).GetComponent<FSMBehavior>().currentState; }
     static float PlayerZ { get { return Obj("Player").transform.position.z; } }

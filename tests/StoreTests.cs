@@ -4,12 +4,6 @@ using Xunit;
 // Jobs 10-12: the gun store, the skin store and the inventory of the menu scene.
 public class StoreTests : GameTest
 {
-    static void Menu()
-    {
-        EngineHost.LoadSceneNow("MainMenu");
-        EngineHost.Run(0.2f);
-    }
-
     // Runs a player's button presses; none may fail.
     static void Press(params string[] calls)
     {
@@ -26,7 +20,7 @@ public class StoreTests : GameTest
     [Fact]
     public void GunStoreBuysTimeGrenadesAndCash()
     {
-        Menu();
+        Menu(0.2f);
         var s = Find<GunStoreUICnotroller>();
         Assert.Equal("REMAINING 00:00", s.ShotGunText.text);
         Assert.Equal("Total grenade 0", s.GrenadeText.text);
@@ -57,7 +51,7 @@ public class StoreTests : GameTest
     public void StoreRefusesWhenCashIsShortOrNoVideo()
     {
         PlayerPrefs.SetInt("total_cash", 150);
-        Menu();
+        Menu(0.2f);
         var s = Find<GunStoreUICnotroller>();
         Press("GunStore GunStoreUICnotroller.AddGunTime AK47");
         Assert.True(s.NotEnoughMoney.activeSelf);
@@ -83,7 +77,7 @@ public class StoreTests : GameTest
     [Fact]
     public void SkinStoreBuysEquipsAndResetsTheMp5Skin()
     {
-        Menu();
+        Menu(0.2f);
         Press("GunStore GunStoreUICnotroller.OpenSkinPanel");
         EngineHost.Run(0.1f);
         var k = Find<GunSkinUI>();
@@ -118,7 +112,7 @@ public class StoreTests : GameTest
         PlayerPrefs.SetString("MP5_Skin", "ApplySkin");
         PlayerPrefs.SetString("m4", "unlocked");
         PlayerPrefs.SetString("M4_Skin", "NON");
-        Menu();
+        Menu(0.2f);
         Press("GunStore GunStoreUICnotroller.OpenSkinPanel");
         EngineHost.Run(0.1f);
         var k = Find<GunSkinUI>();
@@ -137,7 +131,7 @@ public class StoreTests : GameTest
     [Fact]
     public void InventoryShowsGunsUpgradesAndSelects()
     {
-        Menu();
+        Menu(0.2f);
         var h = Find<InventoryHandler>();
         Assert.Equal("MP5", h.gunNameText.text);
         Assert.Equal(0.2f, h.damageBar.fillAmount, 3);
@@ -174,7 +168,7 @@ public class StoreTests : GameTest
     public void UpgradesStopAtThreeStepsAndShortCoinsOfferAVideo()
     {
         PlayerPrefs.SetInt("TotalCoins", 650);
-        Menu();
+        Menu(0.2f);
         var h = Find<InventoryHandler>();
         for (int i = 0; i < 3; i++) Press("Inventory InventoryHandler.UpgradeDamage");
         Assert.Equal(3, PlayerPrefs.GetInt("mp5DamageStep"));
@@ -197,7 +191,7 @@ public class StoreTests : GameTest
     public void InventoryBuysGunsAndSkinsWithCoinsOrVideo()
     {
         PlayerPrefs.SetInt("TotalCoins", 1500);
-        Menu();
+        Menu(0.2f);
         var h = Find<InventoryHandler>();
         Press("Inventory InventoryHandler.GunPressed 2", "Inventory InventoryHandler.BuyGun");
         Assert.Equal("unlocked", PlayerPrefs.GetString("shotgun"));
@@ -217,7 +211,7 @@ public class StoreTests : GameTest
         Assert.Equal("Applied", PlayerPrefs.GetString("shotgun_SkinApplied1"));
         // Back in the menu the chosen gun shows with its applied skin.
         EngineHost.Run(0.1f);
-        Menu();
+        Menu(0.2f);
         h = Find<InventoryHandler>();
         Assert.Equal("SHOTGUN", h.gunNameText.text);
         Assert.Same(h.guns[1].skinTextures[1].skinTexture[0], h.guns[1].mats[0].mainTexture);
