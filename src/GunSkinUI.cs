@@ -134,6 +134,7 @@ public class GunSkinUI : MonoBehaviour {
                 if (skincost <= PlayerPrefs.GetInt("total_cash")) {
 
                     PlayerPrefs.SetInt("total_cash", PlayerPrefs.GetInt("total_cash") - skincost);
+                    ref_GunStoreUIController.UpdateCashText();
                     // The skin is applied straight away on purchase. "ApplySkin" is the state that
                     // UpdateGunTexture reads when picking skin textures.
                     PlayerPrefs.SetString(gnStat.GunName + "_Skin", "ApplySkin");
@@ -148,6 +149,7 @@ public class GunSkinUI : MonoBehaviour {
                     BuyButton.SetActive(false);
                     EquipButton.SetActive(false);
                     PriceLable.SetActive(false);
+                    resetSkinButton.SetActive(true);
                 }
                 else {
 

@@ -87,11 +87,11 @@ public class GunStoreController : MonoBehaviour {
         foreach (GunStoreController.GunStats gnStat in AllGunsStat) {
 
             // The "_Time" key marks first setup: a gun without it starts at 0 seconds with the
-            // skin state "SetDefault".
+            // skin state "NON" (not owned).
             if (PlayerPrefs.HasKey(gnStat.GunName + "_Time") == false) {
 
                 PlayerPrefs.SetFloat(gnStat.GunName + "_Time", 0);
-                PlayerPrefs.SetString(gnStat.GunName + "_Skin", "SetDefault");
+                PlayerPrefs.SetString(gnStat.GunName + "_Skin", "NON");
             }
         }
     }

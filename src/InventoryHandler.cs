@@ -80,8 +80,6 @@ public class InventoryHandler : MonoBehaviour {
 	public GameObject[] popupButtons;
 
 	void Start () {
-		currentGun = 0;
-		currentSkin = 0;
 		SetInitialReferences ();
 	}
 
@@ -217,9 +215,17 @@ public class InventoryHandler : MonoBehaviour {
 				rangeUpgrade.SetActive (true);
 				rangePriceText.text = guns [currentGun].upgrades.rangePrice [PlayerPrefs.GetInt (guns [currentGun].gunName + "RangeStep", 0)].ToString ();
 			}
+
+			if (PlayerPrefs.GetInt (guns [currentGun].gunName + "AmmoStep") >= 3) {
+				ammoUpgrade.SetActive (false);
+			} else {
+				ammoUpgrade.SetActive (true);
+				ammoPriceText.text = guns [currentGun].upgrades.ammoPrice [PlayerPrefs.GetInt (guns [currentGun].gunName + "AmmoStep", 0)].ToString ();
+			}
 		} else {
 			damageUpgrade.SetActive (false);
 			rangeUpgrade.SetActive (false);
+			ammoUpgrade.SetActive (false);
 		}
 
 	}
@@ -307,6 +313,7 @@ public class InventoryHandler : MonoBehaviour {
 			// Give reward, unlock Gun Temp
 			PlayerPrefs.SetString(guns[currentGun].gunName, "unlocked");
 			PlayerPrefs.SetString(guns[currentGun].gunName +"Temp", "true");
+			GunPressed (currentGun + 1);
 		} else if (_result == RewardVideoResults.Finished && _rewardType == RewardType.Damage) {
 			// Give reward, increase damage
 			int stepInt = PlayerPrefs.GetInt (guns [currentGun].gunName + "DamageStep", 0);

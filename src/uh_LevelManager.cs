@@ -194,7 +194,8 @@ public class uh_LevelManager : MonoBehaviour
             TotalEnemyForCurrentStep--;
             print("enemies remaining " + TotalEnemyForCurrentStep);
             // The first step cleared on this device hides the HUD and shows the guide popup after
-            // 1 s. After that, the next-step cover shows instead.
+            // 1 s; its Continue brings back the HUD and the next-step cover. After that, the
+            // next-step cover shows at once.
             if (TotalEnemyForCurrentStep <= 0 )
             {
                 if (!PlayerPrefs.HasKey ("FirstTimeHere")) {
@@ -271,12 +272,15 @@ public class uh_LevelManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Sets timeScale back to 1 whether or not it was changed.
+    /// Sets timeScale back to 1 whether or not it was changed. The next cover shows unless the
+    /// next step already started.
     /// </summary>
     public void NextStepPopupContinue()
     {
 		Time.timeScale = 1;
         guidePopup.SetActive(false);
+        EnableHUD();
+        nxtCover.SetActive(TotalEnemyForCurrentStep <= 0);
     }
 
 	public void HealthPopupContinue()

@@ -198,6 +198,8 @@ public class MissionTests : GameTest
         EngineHost.Run(1.1f);
         Assert.NotNull(Obj("guidePopup"));
         Call("LevelManager uh_LevelManager.NextStepPopupContinue");
+        Assert.NotNull(Obj("hud"));
+        Assert.NotNull(Obj("nxtCover"));
         Call("LevelManager uh_LevelManager.StartNextStep");
         Assert.Null(Obj("guidePopup"));
         Assert.NotNull(Obj("Enemies2"));

@@ -64,7 +64,7 @@ public class StoreTests : GameTest
         Press("SkinStore GunSkinUI.SkinBuy");
         Assert.True(s.NotEnoughMoney.activeInHierarchy);
         Assert.Equal(150, Cash);
-        Assert.Equal("SetDefault", PlayerPrefs.GetString("MP5_Skin"));
+        Assert.Equal("NON", PlayerPrefs.GetString("MP5_Skin"));
         Find<AdsManager>().rewardedVideoAvailable = false;
         s.AddGunTime("Grenade");
         s.RewardVideoClicked();
@@ -85,10 +85,17 @@ public class StoreTests : GameTest
         Assert.True(k.gunButtons[1].interactable);
         Assert.False(k.gunButtons[0].interactable || k.gunButtons[2].interactable || k.gunButtons[3].interactable);
         var tex = k.gunsTexture[1];
+        // A new player owns no skin: Buy with its price, nothing to equip.
+        Assert.True(k.BuyButton.activeSelf && k.PriceLable.activeSelf);
+        Assert.False(k.EquipButton.activeSelf || k.resetSkinButton.activeSelf);
+        Assert.Equal("PRICE: 400", k.Price.text);
         Press("SkinStore GunSkinUI.SkinBuy");
         Assert.Equal(600, Cash);
+        Assert.Equal("600", Find<GameController>().cashTxt.text);
         Assert.Equal("ApplySkin", PlayerPrefs.GetString("MP5_Skin"));
         Assert.Same(tex.SkinTexture[0], tex.Mat_Ref[0].mainTexture);
+        Assert.True(k.resetSkinButton.activeSelf);
+        Assert.False(k.BuyButton.activeSelf);
         Press("SkinStore GunSkinUI.SetToDefault");
         Assert.Equal("SetDefault", PlayerPrefs.GetString("MP5_Skin"));
         Assert.Same(tex.DefaultTexture[0], tex.Mat_Ref[0].mainTexture);
@@ -136,10 +143,13 @@ public class StoreTests : GameTest
         Assert.Equal("MP5", h.gunNameText.text);
         Assert.Equal(0.2f, h.damageBar.fillAmount, 3);
         Assert.True(h.selectButton.activeSelf);
+        Assert.True(h.ammoUpgrade.activeSelf);
+        Assert.Equal("50", h.ammoPriceText.text);
         Press("Inventory InventoryHandler.GunPressed 2");
         Assert.Equal("SHOTGUN", h.gunNameText.text);
         Assert.Equal(0.4f, h.damageBar.fillAmount, 3);
         Assert.Equal("1000", h.priceText.text);
+        Assert.False(h.damageUpgrade.activeSelf || h.ammoUpgrade.activeSelf);
         Press("Inventory InventoryHandler.BuyGun");
         Assert.True(h.lowCashPopup.activeSelf);
         // The purchase is answered unpaid; the shotgun stays chosen and locked.
@@ -168,8 +178,21 @@ public class StoreTests : GameTest
     public void UpgradesStopAtThreeStepsAndShortCoinsOfferAVideo()
     {
         PlayerPrefs.SetInt("TotalCoins", 650);
+        // A saved run: the MP5's ammo fully upgraded, the M4 unlocked.
+        PlayerPrefs.SetInt("mp5AmmoStep", 3);
+        PlayerPrefs.SetString("m4", "unlocked");
         Menu(0.2f);
         var h = Find<InventoryHandler>();
+        Assert.False(h.ammoUpgrade.activeSelf);
+        Press("Inventory InventoryHandler.GunPressed 3");
+        Assert.True(h.ammoUpgrade.activeSelf);
+        Assert.Equal("50", h.ammoPriceText.text);
+        Press("Inventory InventoryHandler.UpgradeAmmo");
+        Assert.Equal(1, PlayerPrefs.GetInt("m4AmmoStep"));
+        Assert.Equal("100", h.ammoPriceText.text);
+        Press("Inventory InventoryHandler.GunPressed 1");
+        Assert.False(h.ammoUpgrade.activeSelf);
+        PlayerPrefs.SetInt("TotalCoins", 650);
         for (int i = 0; i < 3; i++) Press("Inventory InventoryHandler.UpgradeDamage");
         Assert.Equal(3, PlayerPrefs.GetInt("mp5DamageStep"));
         Assert.Equal(65f, PlayerPrefs.GetFloat("mp5Damage"));
@@ -206,6 +229,8 @@ public class StoreTests : GameTest
         // A locked gun unlocks with a video.
         Press("Inventory InventoryHandler.GunPressed 3", "Inventory InventoryHandler.UnlockWithAd");
         Assert.Equal("unlocked", PlayerPrefs.GetString("m4"));
+        Assert.True(h.selectButton.activeSelf);
+        Assert.False(h.buyButton.activeSelf);
         Press("Inventory InventoryHandler.GunPressed 2", "Inventory InventoryHandler.SkinButtonPressed 1", "Inventory InventoryHandler.SelectGun");
         Assert.Equal(2, Constants.currentSelectedGun);
         Assert.Equal("Applied", PlayerPrefs.GetString("shotgun_SkinApplied1"));
@@ -216,6 +241,9 @@ public class StoreTests : GameTest
         Assert.Equal("SHOTGUN", h.gunNameText.text);
         Assert.Same(h.guns[1].skinTextures[1].skinTexture[0], h.guns[1].mats[0].mainTexture);
         Assert.True(h.selectButton.activeSelf);
+        Press("Inventory InventoryHandler.SelectGun");
+        Assert.Equal(2, Constants.currentSelectedGun);
+        Assert.Equal("Applied", PlayerPrefs.GetString("shotgun_SkinApplied1"));
         Assert.Empty(EngineHost.Errors);
     }
 }
