@@ -22,6 +22,8 @@ using static SceneKit;
 // Levels: Level0 .. Level4, each with PlayerStartingPoint, Cover1, Cover2, Enemies1, Enemies2.
 // Enemies are named L<level>S<step>_<Kind><n> (e.g. L0S0_Zombie1), with parts <name>_Body,
 // <name>_Head (tag Head) and <name>_Hand. Level1 holds the other enemy kinds; Level4 is the boss level.
+// L3S0_Zombie2_Body is bomb-only (isBombDie): weapon hits do nothing, its grenade form
+// (ApplyDamage True) counts.
 public static class GamePlayScene
 {
     // The level to test (the example's LEVEL argument); -1 plays Constants.levelSelected.
@@ -283,7 +285,7 @@ public static class GamePlayScene
 
         GameObject body = Obj(name + "_Body", z.transform);
         body.transform.localPosition = new Vector3(0, 1, 0);
-        Add<HitPointZombie>(body, h => h._Parent = z);
+        Add<HitPointZombie>(body, h => { h._Parent = z; h.isBombDie = name == "L3S0_Zombie2"; });
         body.AddComponent<SphereCollider>().radius = 0.5f;
         GameObject head = Obj(name + "_Head", z.transform);
         head.tag = "Head";

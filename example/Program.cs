@@ -14,6 +14,7 @@ public static class Program
     {
         string scene = args.Length > 0 ? args[0] : "Splash";
         GamePlayScene.Level = args.Length > 1 ? int.Parse(args[1]) : -1;
+        if (args.Length > 2) Constants.difficulty = int.Parse(args[2]);
         string data = Environment.GetEnvironmentVariable("GAME_DATA");
         Application.persistentDataPath = Path.GetFullPath(string.IsNullOrEmpty(data) ? "save" : data);
         Directory.CreateDirectory(Application.persistentDataPath);
@@ -69,7 +70,7 @@ public static class Commands
         return !Application.quitRequested;
     }
 
-    // call OBJECT Type.Method [ARG]: what a button's OnClick does.
+    // call OBJECT Type.Method [ARG]: what a button's OnClick does; a public static method of the type works too.
     static void Call(string[] p, TextWriter output)
     {
         if (p.Length < 3 || !p[2].Contains('.')) { output.WriteLine("usage: call OBJECT Type.Method [ARG]"); return; }
@@ -79,7 +80,7 @@ public static class Commands
         Component comp = go.GetComponents<Component>().FirstOrDefault(c => IsType(c.GetType(), typeName));
         if (comp == null) { output.WriteLine(p[1] + " has no " + typeName); return; }
         string arg = p.Length > 3 ? string.Join(" ", p.Skip(3)) : null;
-        MethodInfo m = comp.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
+        MethodInfo m = comp.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static | BindingFlags.FlattenHierarchy)
             .Where(x => x.Name == methodName).OrderBy(x => arg == null ? 0 : Fit(arg, x.GetParameters().FirstOrDefault()))
             .ThenBy(x => x.GetParameters().Length)
             .FirstOrDefault(x => arg == null ? x.GetParameters().All(q => q.IsOptional) : x.GetParameters().Length >= 1);

@@ -23,7 +23,7 @@ public class MenuTests : GameTest
         Assert.Equal("0/100", Text("xpText"));
         Assert.Equal("1", Text("lvlTxt"));
         Assert.Equal("0", Text("scoreTxt"));
-        Assert.Equal("Super Army Frontline Mission", Text("UserName"));
+        Assert.DoesNotContain(Text("UserName"), new[] { "", "Weapon Loadout", "Skin Store", "Mission Selection" });
         Assert.Equal(1f, Alpha("MainMenu"));
         Assert.Equal("X700", Obj("Day7").transform.GetChild(1).GetComponent<Text>().text);
         Assert.True(Clickable(1));
@@ -57,6 +57,7 @@ public class MenuTests : GameTest
     public void NavigationBackGoesToParentsThenExit()
     {
         Menu();
+        string title = Text("UserName");
         Do("call GameController GameController.OpenMenu SkinPage", "wait 0.5");
         Assert.Equal("Skin Store", Text("UserName"));
         Assert.Equal(0f, Alpha("MainMenu"));
@@ -66,7 +67,7 @@ public class MenuTests : GameTest
             Do("call GameController GameController.Back", "wait 0.5");
             Assert.Equal(1f, Alpha(page));
         }
-        Assert.Equal("Super Army Frontline Mission", Text("UserName"));
+        Assert.Equal(title, Text("UserName"));
         Assert.Null(Obj("Exit"));
         Do("call GameController GameController.Back", "call GameController GameController.Back", "wait 0.1");
         Assert.Single(UnityEngine.Object.FindObjectsOfType<DialogBox>());

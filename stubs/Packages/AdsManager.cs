@@ -18,7 +18,8 @@ public class AdsManager : MonoBehaviour
         }
     }
 
-    public bool rewardedVideoAvailable = true;
+    // A property, so a run can turn it off: call AdsManager AdsManager.set_rewardedVideoAvailable False
+    public bool rewardedVideoAvailable { get; set; } = true;
     // What was last asked for, for the host to read.
     public string lastEvent;
     public bool rateUsShown, removeAdsShown;
