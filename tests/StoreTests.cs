@@ -177,7 +177,7 @@ public class StoreTests : GameTest
     [Fact]
     public void UpgradesStopAtThreeStepsAndShortCoinsOfferAVideo()
     {
-        PlayerPrefs.SetInt("TotalCoins", 650);
+        PlayerPrefs.SetInt("TotalCoins", 700);
         // A saved run: the MP5's ammo fully upgraded, the M4 unlocked.
         PlayerPrefs.SetInt("mp5AmmoStep", 3);
         PlayerPrefs.SetString("m4", "unlocked");
@@ -192,7 +192,6 @@ public class StoreTests : GameTest
         Assert.Equal("100", h.ammoPriceText.text);
         Press("Inventory InventoryHandler.GunPressed 1");
         Assert.False(h.ammoUpgrade.activeSelf);
-        PlayerPrefs.SetInt("TotalCoins", 650);
         for (int i = 0; i < 3; i++) Press("Inventory InventoryHandler.UpgradeDamage");
         Assert.Equal(3, PlayerPrefs.GetInt("mp5DamageStep"));
         Assert.Equal(65f, PlayerPrefs.GetFloat("mp5Damage"));
