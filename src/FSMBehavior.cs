@@ -316,6 +316,8 @@ public class FSMBehavior : MonoBehaviour
             Dead = true;
             // Each kill adds 30 to the stored XPReward.
             PlayerPrefs.SetInt("XPReward", PlayerPrefs.GetInt("XPReward") + 30);
+            // The ragdoll below picks its form from the state the zombie died in.
+            FSMState diedInState = currentState;
             currentState = FSMState.Die;
 
             if (agent.speed != 0)
@@ -345,7 +347,7 @@ public class FSMBehavior : MonoBehaviour
                 GameObject _ragdol;
 
                 //break those limbs
-                if (chaseAnimation == 4 && currentState == FSMState.Chase)
+                if (chaseAnimation == 4 && diedInState == FSMState.Chase)
                 {
                     _ragdol = Instantiate(ragdoll, transform.position, ragdoll.transform.rotation) as GameObject;
                 }
@@ -451,9 +453,8 @@ public class FSMBehavior : MonoBehaviour
         temp = new Vector3(transform.position.x - offsetx, transform.position.y + offset, transform.position.z);
         tempPos = Camera.main.WorldToScreenPoint(temp);
         tempPos = new Vector3(tempPos.x, Screen.height - tempPos.y, tempPos.z);
-        // Bar width in pixels equals current health: 100 health draws 100 px over the 100 px
-        // background. Health above 100 draws past it.
-        tempRect = new Rect(tempPos, new Vector2(TotalHealth, 10));
+        // Bar width is the share of starting health left, over the 100 px background.
+        tempRect = new Rect(tempPos, new Vector2(TotalHealth / startHealth * 100, 10));
 
         GUI.color = fillColor;
         GUI.DrawTexture(tempRect, healthEmpty);

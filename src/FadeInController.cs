@@ -16,6 +16,7 @@ public class FadeInController : MonoBehaviour {
     IEnumerator fadeIn()
     {
         Color col = GetComponent<Image>().color;
+        col.a = 0;
         GetComponent<Image>().color = col;
         while (col.a != 1)
         {

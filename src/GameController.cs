@@ -165,8 +165,9 @@ public class GameController : MonoBehaviour {
 			xpBar.fillAmount = currentXp * 1f / nextTargetXp;
 
 			// Carries the surplus into the next level. For example, 130 XP against a target of 100
-			// stores 30, adds one level, then reloads the level table for the new target.
-			if (currentXp >= nextTargetXp) {
+			// stores 30, adds one level, then reloads the level table for the new target. A level
+			// missing from the table leaves a zero target, which does not level up.
+			if (nextTargetXp > 0 && currentXp >= nextTargetXp) {
 				var remXp = currentXp - nextTargetXp;
 				PlayerPrefs.SetInt ("curr_xp", remXp);
 				currentXp = PlayerPrefs.GetInt ("curr_xp");
@@ -504,9 +505,10 @@ public class GameController : MonoBehaviour {
 	public void UpdateCash (int inc){
 		isCounter = true;
 		cashCurrent = PlayerPrefs.GetInt ("total_cash");
-		cashTarget = PlayerPrefs.GetInt ("total_cash") + inc;
+		// A gain still counting is not stored yet, so it is kept in the new target.
+		cashTarget = PlayerPrefs.GetInt ("total_cash") + cashValue + inc;
 		isCashUpdated = true;
-		cashValue = inc;
+		cashValue += inc;
 		CashEffect.Play();
 	}
 	/// <summary>

@@ -203,7 +203,7 @@ public class GamePlayController : MonoBehaviour
         myBonus += bonus;
         scoreTxt.text = myScore + "";
         PlayerPrefs.SetInt("PlayerGameScore", myScore);
-        PlayerPrefs.SetInt("LevelBonus", myScore);
+        PlayerPrefs.SetInt("LevelBonus", PlayerPrefs.GetInt("LevelBonus") + bonus);
 
     }
     /// <summary>

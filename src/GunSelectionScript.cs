@@ -260,8 +260,8 @@ public class GunSelectionScript : MonoBehaviour {
     void UpdateTimerText(string GunName, float CountDown) {
 
         float minutes = Mathf.Floor(CountDown / 60f);
-        // Seconds keep their fraction and are only rounded for display, so 59.6 shows as ":60".
-        float seconds = CountDown % 60f;
+        // Whole seconds, so 59.6 shows as ":59" and never ":60".
+        float seconds = Mathf.Floor(CountDown % 60f);
 
         string timer = string.Empty;
 
@@ -311,11 +311,12 @@ public class GunSelectionScript : MonoBehaviour {
 
             case "Shotgun":
 
-                // Zero or negative remaining time marks the gun "not available", but the button's
-                // interactable state is left as it is.
+                // Zero or negative remaining time marks the gun "not available" and stops its
+                // button; time left does not re-enable a locked gun's button.
                 if (time <= 0) {
                     Buttons[0].GetComponent<Image>().sprite = ButtonsColor[0];
                     Buttons[0].GetComponentInChildren<Text>().text = "not available";
+                    Buttons[0].interactable = false;
                     Buttons[0].GetComponentInChildren<Text>().color = Color.white;
                 }
                 else {
@@ -329,6 +330,7 @@ public class GunSelectionScript : MonoBehaviour {
                 if (time <= 0) {
                     Buttons[1].GetComponent<Image>().sprite = ButtonsColor[0];
                     Buttons[1].GetComponentInChildren<Text>().text = "not available";
+                    Buttons[1].interactable = false;
                     Buttons[1].GetComponentInChildren<Text>().color = Color.white;
                 }
                 else {
@@ -344,6 +346,7 @@ public class GunSelectionScript : MonoBehaviour {
                 if (time <= 0) {
                     Buttons[2].GetComponent<Image>().sprite = ButtonsColor[0];
                     Buttons[2].GetComponentInChildren<Text>().text = "not available";
+                    Buttons[2].interactable = false;
                     Buttons[2].GetComponentInChildren<Text>().color = Color.white;
                 }
                 else {
@@ -358,6 +361,7 @@ public class GunSelectionScript : MonoBehaviour {
                 if (time <= 0) {
                     Buttons[3].GetComponent<Image>().sprite = ButtonsColor[0];
                     Buttons[3].GetComponentInChildren<Text>().text = "not available";
+                    Buttons[3].interactable = false;
                     Buttons[3].GetComponentInChildren<Text>().color = Color.white;
                 }
                 else {

@@ -191,6 +191,7 @@ public class GunSkinUI : MonoBehaviour {
 			else if (PlayerPrefs.GetString(GunName + "_Skin").Equals("NON")) {
 			    EquipButton.SetActive(false);
 				BuyButton.SetActive(true);
+				resetSkinButton.SetActive(false);
                 ChangeSpriteImage(GunName, "Default");
 				print("maybe here");
 			}

@@ -142,9 +142,9 @@ public class GunStoreUICnotroller : MonoBehaviour
 	{
 		foreach (var item in GunStoreController.Instance.AllGunsStat) {
 			float RemainingTime = GunStoreController.Instance.GetGunTime (item.GunName);	
-			// Worked example: 125.4 seconds gives min 2 and secs 5.4, which shows as "02:05".
+			// Worked example: 125.4 seconds gives min 2 and secs 5, which shows as "02:05".
 			float min = Mathf.Floor (RemainingTime / 60);
-			float secs = RemainingTime % 60;
+			float secs = Mathf.Floor (RemainingTime % 60);
 			string temp = string.Empty;
 			if (Mathf.Round (min) >= 0 && Mathf.Round (min) < 10) {
 				temp = "0" + Mathf.Round (min);

@@ -196,9 +196,12 @@ public class InventoryHandler : MonoBehaviour {
 		//Set Damage
 		guns[currentGun].damage = PlayerPrefs.GetFloat (guns [currentGun].gunName + "Damage", guns [currentGun].damage);
 		guns[currentGun].range = PlayerPrefs.GetFloat (guns [currentGun].gunName + "Range", guns [currentGun].range);
+		// Upgraded ammo is stored as an int; the first setup's float leaves the gun's own value.
+		guns[currentGun].ammo = PlayerPrefs.GetInt (guns [currentGun].gunName + "Ammo", guns [currentGun].ammo);
 
 		damageBar.fillAmount = (guns[currentGun].damage / 100);
 		rangeBar.fillAmount =  (guns[currentGun].range / 200);
+		ammoBar.fillAmount = (guns[currentGun].ammo / 150f);
 
 		if (PlayerPrefs.GetString (guns [currentGun].gunName).Equals ("unlocked")) {
 			if (PlayerPrefs.GetInt (guns [currentGun].gunName + "DamageStep") >= 3) {
@@ -458,7 +461,7 @@ public class InventoryHandler : MonoBehaviour {
 
 	public void WatchAdForUpgrade (int type) {
 		MainMenuController.Instance.PlayButtonSound();
-		if(AdsManager.Instance) {
+		if(AdsManager.Instance && AdsManager.Instance.HasRewardedVideo()) {
 			AdsManager.Instance.OnRewardedVideoCallBack += Instance_OnRewardedVideoCallBack;
 		}
 		// 0 -> watch ad for damage

@@ -111,7 +111,7 @@ public class uh_LevelManager : MonoBehaviour
             // Event names use the 1-based level with a zero pad, so index 0 gives
             // "MissionStart_01" and index 4 gives "MissionStart_05".
             int levelNumber = currentLevel + 1;
-            if(currentLevel<=9)
+            if(levelNumber<=9)
             {
                 AdsManager.Instance.SetEvent("MissionStart_0"+ levelNumber);
             }

@@ -68,7 +68,8 @@ public class EnemyTests : GameTest
         Assert.Equal("3", Find<UIController>().enemiesLeftText.text);
         var ragdoll = Obj("L2S0_Zombie1_Ragdoll");
         Assert.NotNull(ragdoll);
-        Assert.Equal(40, ragdoll.GetComponentInChildren<Rigidbody>().lastForce.magnitude, 3);
+        // Killed while chasing: the ragdoll falls as it is, with no impulse.
+        Assert.Equal(0, ragdoll.GetComponentInChildren<Rigidbody>().lastForce.magnitude, 3);
         Do("wait 0.1");
         Assert.False(z);
         Assert.Null(Obj("L2S0_Zombie1_Body"));
@@ -137,8 +138,11 @@ public class EnemyTests : GameTest
         Do("wait 1.8");
         Assert.False(z.GetComponent<NavMeshAgent>().isStopped);
 
+        Assert.Equal(State.Attack, z.currentState);
         head.ApplyDamage(10f);
         Assert.True(z.Dead);
+        // Killed out of the chase: the ragdoll's part named after the zombie is pushed away.
+        Assert.Equal(40, Obj("L2S0_Zombie1_Ragdoll").GetComponentInChildren<Rigidbody>().lastForce.magnitude, 3);
         head.ApplyDamage(10f);
         body.ApplyDamage(true);
         Assert.Equal(0, z.TotalHealth);

@@ -100,9 +100,10 @@ public class MenuTests : GameTest
         Menu();
         Do("call GameController GameController.UpdateCash 55", "wait 0.1");
         Assert.Equal(1000, PlayerPrefs.GetInt("total_cash"));
-        Do("wait 0.5");
-        Assert.Equal(1055, PlayerPrefs.GetInt("total_cash"));
-        Assert.Equal("1055", Text("cashTxt"));
+        // A second gain while the first is still counting: both are stored.
+        Do("call GameController GameController.UpdateCash 500", "wait 2");
+        Assert.Equal(1555, PlayerPrefs.GetInt("total_cash"));
+        Assert.Equal("1555", Text("cashTxt"));
         Assert.False(Find<GameController>().CashEffect.isPlaying);
 
         Do("call GameController GameController.UpdateXP 130");

@@ -63,6 +63,7 @@ public class MissionTests : GameTest
 
         PlayerPrefs.SetString("Level_Completed", "true");
         PlayerPrefs.SetString("mp5", "unlocked");
+        PlayerPrefs.SetString("m4", "unlocked");
         PlayerPrefs.SetString("MP5_Skin", "ApplySkin");
         PlayerPrefs.SetFloat("MP5_Time", 125);
         Play(-1, 1f);
@@ -71,6 +72,7 @@ public class MissionTests : GameTest
         Assert.Equal("Select Gun", gs.Buttons[1].GetComponentInChildren<Text>().text);
         Assert.Equal("Not Available", gs.Buttons[0].GetComponentInChildren<Text>().text);
         Assert.False(gs.Buttons[0].interactable);
+        Assert.True(gs.Buttons[2].interactable);
         Assert.Equal("MP5_Skin", gs.SpriteReference[1].sprite.name);
         Assert.Equal("Shotgun_Default", gs.SpriteReference[0].sprite.name);
         Assert.Equal("", Text("GameTimerTxt"));
@@ -86,6 +88,8 @@ public class MissionTests : GameTest
         Call("GunSelection GunSelectionScript.UpdateAllText");
         Assert.Equal("REMAINING 02:05", Text("MP5Text"));
         Assert.Equal("not available", gs.Buttons[0].GetComponentInChildren<Text>().text);
+        // The unlocked M4 has no time left: it can no longer be picked.
+        Assert.False(gs.Buttons[2].interactable);
     }
 
     [Fact]
@@ -400,7 +404,7 @@ public class MissionTests : GameTest
         Assert.Equal("40", Text("scoreTxt"));
         Assert.Equal(40, PlayerPrefs.GetInt("PlayerGameScore"));
         Call("GamePlayController GamePlayController.addBonus 10");
-        Assert.Equal(50, PlayerPrefs.GetInt("LevelBonus"));
+        Assert.Equal(20, PlayerPrefs.GetInt("LevelBonus"));
         Call("GamePlayController GamePlayController.UpdatePressText 3");
         Assert.Equal("3 Enemies left", Text("progressTxt"));
         PlayerPrefs.SetInt("GrenadeCount", 2);

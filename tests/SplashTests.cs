@@ -26,7 +26,7 @@ public class SplashTests : GameTest
     }
 
     [Fact]
-    public void FadeOutEndsClearAndDisablesItself()
+    public void FadesEndAndDisableThemselves()
     {
         EngineHost.LoadSceneNow("Splash");
         var fade = Find<splash>().fadeOut;
@@ -35,6 +35,17 @@ public class SplashTests : GameTest
         EngineHost.Run(2.2f);
         Assert.Equal(0f, fade.GetComponent<UnityEngine.UI.Image>().color.a);
         Assert.False(fade.enabled);
+
+        // The fade-in ends opaque and, enabled again, starts over from clear.
+        var fadeIn = Find<splash>().fadeIn;
+        var image = fadeIn.GetComponent<UnityEngine.UI.Image>();
+        fadeIn.enabled = true;
+        EngineHost.Run(0.8f);
+        Assert.Equal(1f, image.color.a);
+        Assert.False(fadeIn.enabled);
+        fadeIn.enabled = true;
+        EngineHost.Run(0.1f);
+        Assert.True(image.color.a < 0.5f);
     }
 
     [Fact]

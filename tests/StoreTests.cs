@@ -180,16 +180,19 @@ public class StoreTests : GameTest
         PlayerPrefs.SetInt("TotalCoins", 700);
         // A saved run: the MP5's ammo fully upgraded, the M4 unlocked.
         PlayerPrefs.SetInt("mp5AmmoStep", 3);
+        PlayerPrefs.SetInt("mp5Ammo", 120);
         PlayerPrefs.SetString("m4", "unlocked");
         Menu(0.2f);
         var h = Find<InventoryHandler>();
         Assert.False(h.ammoUpgrade.activeSelf);
+        Assert.Equal(0.8f, h.ammoBar.fillAmount, 3);
         Press("Inventory InventoryHandler.GunPressed 3");
         Assert.True(h.ammoUpgrade.activeSelf);
         Assert.Equal("50", h.ammoPriceText.text);
         Press("Inventory InventoryHandler.UpgradeAmmo");
         Assert.Equal(1, PlayerPrefs.GetInt("m4AmmoStep"));
         Assert.Equal("100", h.ammoPriceText.text);
+        Assert.Equal(0.4f, h.ammoBar.fillAmount, 3);
         Press("Inventory InventoryHandler.GunPressed 1");
         Assert.False(h.ammoUpgrade.activeSelf);
         for (int i = 0; i < 3; i++) Press("Inventory InventoryHandler.UpgradeDamage");
@@ -202,6 +205,11 @@ public class StoreTests : GameTest
         Press("Inventory InventoryHandler.UpgradeRange");
         Assert.True(h.rangeUpgradeViaAdPopup.activeSelf);
         Assert.Equal(0, PlayerPrefs.GetInt("mp5RangeStep"));
+        // No video now: nothing is granted, and the later video grants one step only.
+        Find<AdsManager>().rewardedVideoAvailable = false;
+        Press("Inventory InventoryHandler.WatchAdForUpgrade 1");
+        Assert.True(h.noAdAvailable.activeSelf);
+        Find<AdsManager>().rewardedVideoAvailable = true;
         Press("Inventory InventoryHandler.WatchAdForUpgrade 1", "Inventory InventoryHandler.PopupNo");
         Assert.Equal(1, PlayerPrefs.GetInt("mp5RangeStep"));
         Assert.Equal(82.5f, PlayerPrefs.GetFloat("mp5Range"));
