@@ -331,7 +331,7 @@ public class FSMBehavior : MonoBehaviour
             bodyForceTime = Time.time + 0.15f;
 
             // death with head shot
-            bool isHeadShot = bodyPart.CompareTag("Head") ? true : false;
+            bool isHeadShot = bodyPart.CompareTag("Head");
 
             anim.SetTrigger("IsDead");
             anim.SetFloat("DieType", 2);
@@ -358,7 +358,7 @@ public class FSMBehavior : MonoBehaviour
                     deadBody = _ragdol.transform;
 
                     Collider[] cols = deadBody.GetComponentsInChildren<Collider>();
-                    Component[] components = deadBody.GetComponentsInChildren<Rigidbody>();
+                    Rigidbody[] components = deadBody.GetComponentsInChildren<Rigidbody>();
 
                     // Only a rigidbody whose name equals this zombie's name gets a 40-unit impulse
                     // away from the target.

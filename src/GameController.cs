@@ -73,14 +73,14 @@ public class GameController : MonoBehaviour {
 		doc.LoadXml(file);
 		// Takes the last child of the document's last node, so the level list must be the final
 		// element inside the final top-level node.
-		XmlNode rootNode = ((XmlNode) doc).LastChild.LastChild;
+		XmlNode rootNode = doc.LastChild.LastChild;
 		
 
 		// Scans every level entry and keeps the values of the one named "xp_" plus the saved
 		// level, e.g. "xp_3" at level 3. With no match, xpNeeded and levelNo keep their old
 		// values.
 		for (int i = 0, count = rootNode.ChildNodes.Count; i <= count - 1; ++i) {
-			XmlNode levelNode = (XmlNode) rootNode.ChildNodes.Item(i) ;
+			XmlNode levelNode = rootNode.ChildNodes.Item(i);
 			if(levelNode.Name.Equals("xp_" + PlayerPrefs.GetInt("curr_lvl").ToString())) {
 				for (int j = 0; j < levelNode.ChildNodes.Count; j++	){
 					XmlNode node = levelNode.ChildNodes.Item(j);
@@ -114,7 +114,7 @@ public class GameController : MonoBehaviour {
 	}
 
 	public void freeCashButton(){
-		GameObject go = Instantiate(FreeCash) as GameObject;
+		GameObject go = Instantiate(FreeCash);
 		go.GetComponent<RectTransform>().SetParent(gameObject.transform,false);
 		go.name = "FreeCash";
 	}
@@ -220,13 +220,13 @@ public class GameController : MonoBehaviour {
 		// over the menu.
 		if(PlayerPrefs.GetString("GameStatus").Equals("GameUp")) {
 			SetInitialReference();
-			GameObject go = Instantiate( GameUp) as GameObject;
+			GameObject go = Instantiate( GameUp);
 			go.name = "GameUp Menu";
 			go.transform.SetParent(gameObject.transform,false);
 		}
 		else if(PlayerPrefs.GetString("GameStatus").Equals("GameOver")) {
 			SetInitialReference();
-			GameObject go = Instantiate( GameOver) as GameObject;
+			GameObject go = Instantiate( GameOver);
 			go.name = "GameUp Menu";
 			go.transform.SetParent(gameObject.transform,false);
 		}
@@ -342,7 +342,7 @@ public class GameController : MonoBehaviour {
 			// Does not open the exit prompt while another popup or a loading screen is present,
 			// which avoids stacking dialogs.
 			if(!FindObjectOfType<IM_GenericPopUp>() && !FindObjectOfType<IM_Loading>()) {
-				GameObject go = Instantiate( popup) as GameObject;
+				GameObject go = Instantiate( popup);
 				go.name = "Exit";
 				go.GetComponent<IM_GenericPopUp>().setPopUp("Exit", "Do you want to exit?", "Yes", "quit");
 				go.GetComponent<RectTransform>().SetParent(gameObject.transform,false);
@@ -461,7 +461,7 @@ public class GameController : MonoBehaviour {
 			if (t.GetComponent<CanvasGroup>().alpha == 1){
 				if (t.name == "MainMenu"){
 					if (!GameObject.Find ("Exit") && !FindObjectOfType<IM_Loading>()){
-						GameObject go = Instantiate( popup) as GameObject;
+						GameObject go = Instantiate( popup);
 						go.name = "Exit";
 						go.GetComponent<RectTransform>().SetParent(gameObject.transform,false);
 						go.GetComponent<DialogBox>().SetPopUpDetails("Exit","Quit","Yes","no","Do you want to exit?" , null , "");

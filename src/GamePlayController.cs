@@ -400,7 +400,7 @@ public class GamePlayController : MonoBehaviour
     {
         if (gameStatus.Equals("paused"))
         {
-            GameObject yo = Instantiate(LoadingObj) as GameObject;
+            GameObject yo = Instantiate(LoadingObj);
             yo.name = "Loading...";
             if (action.Equals("replay"))
             {
@@ -471,7 +471,7 @@ public class GamePlayController : MonoBehaviour
             isPause = true;
 
             // timeScale 0 freezes physics and scaled waits until resumed.
-            GameObject pause = Instantiate(pauseMenu) as GameObject;
+            GameObject pause = Instantiate(pauseMenu);
             Time.timeScale = 0;
             pause.transform.SetParent(CanvasObj.transform, false);
             pause.name = "PauseMenu";

@@ -45,11 +45,11 @@ public class HitPointZombie : MonoBehaviour {
     public void ApplyDamage(bool isGrenade)
     {
         //damage
-        if(_Parent.GetComponent<FSMBehavior>() != false)
+        if(_Parent.GetComponent<FSMBehavior>())
         {
             _Parent.GetComponent<FSMBehavior>().getDamage(Damage, transform, isGrenade);
         }
-        else if (_Parent.GetComponent<FSMBossBehaviour>() != false)
+        else if (_Parent.GetComponent<FSMBossBehaviour>())
         {
             _Parent.GetComponent<FSMBossBehaviour>().getDamage(Damage, transform, isGrenade);
         }
@@ -64,7 +64,7 @@ public class HitPointZombie : MonoBehaviour {
             return;
         }
         //damage head from player
-        if (this.gameObject.tag == "Head" && !isGrenade && _Parent.GetComponent<FSMBehavior>() != false)
+        if (this.gameObject.tag == "Head" && !isGrenade && _Parent.GetComponent<FSMBehavior>())
         {
             headShotDamage = _Parent.GetComponent<FSMBehavior>().TotalHealth;
             _Parent.GetComponent<FSMBehavior>().getDamage(headShotDamage, transform, isGrenade);
@@ -73,12 +73,12 @@ public class HitPointZombie : MonoBehaviour {
                 GameManager.Instance.AddHeadShot();
             }
         }
-        else if(_Parent.GetComponent<FSMBehavior>() != false)
+        else if(_Parent.GetComponent<FSMBehavior>())
         {
             _Parent.GetComponent<FSMBehavior>().getDamage(_weaponDamage, transform, isGrenade);
         }
         //or damage body from player
-        else if(_Parent.GetComponent<FSMBossBehaviour>() != false)
+        else if(_Parent.GetComponent<FSMBossBehaviour>())
         {
             _Parent.GetComponent<FSMBossBehaviour>().getDamage(_weaponDamage, transform, isGrenade);
         }

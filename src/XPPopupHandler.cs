@@ -42,7 +42,7 @@ public class XPPopupHandler : MonoBehaviour {
 
         // Decides once up front; a reward large enough to fill the bar raises the rank a single
         // time, and any leftover is counted into the new rank.
-        checkForLevelUp = Constants.currentXP + xpReward >= Constants.GetRequiredXP() ? true : false;
+        checkForLevelUp = Constants.currentXP + xpReward >= Constants.GetRequiredXP();
 
         if (checkForLevelUp)
         {
@@ -61,7 +61,7 @@ public class XPPopupHandler : MonoBehaviour {
                 xpValToShow = (int)tempVal;
 
                 xpValueText.text = xpValToShow.ToString() + "/" + Constants.GetRequiredXP().ToString();
-                xpBar.fillAmount = (float)xpValToShow / (float)Constants.GetRequiredXP();
+                xpBar.fillAmount = (float)xpValToShow / Constants.GetRequiredXP();
 
                 rewardTemp = Mathf.MoveTowards(rewardTemp, 0, 200 * Time.deltaTime);
                 xpRewardText.text = "+" + rewardTemp.ToString("F0"); 
@@ -93,7 +93,7 @@ public class XPPopupHandler : MonoBehaviour {
                 xpValToShow = (int)tempVal;
 
                 xpValueText.text = xpValToShow.ToString() + "/" + Constants.GetRequiredXP().ToString();
-                xpBar.fillAmount = (float)xpValToShow / (float)Constants.GetRequiredXP();
+                xpBar.fillAmount = (float)xpValToShow / Constants.GetRequiredXP();
 
                 rewardTemp = Mathf.MoveTowards(rewardTemp, 0, 200 * Time.deltaTime);
                 xpRewardText.text = "+" + rewardTemp.ToString("F0");
@@ -117,7 +117,7 @@ public class XPPopupHandler : MonoBehaviour {
                 xpValToShow = (int)tempVal;
 
                 xpValueText.text = xpValToShow.ToString() + "/" + Constants.GetRequiredXP().ToString();
-                xpBar.fillAmount = (float)xpValToShow / (float)Constants.GetRequiredXP();
+                xpBar.fillAmount = (float)xpValToShow / Constants.GetRequiredXP();
 
                 rewardTemp = Mathf.MoveTowards(rewardTemp, 0, 200 * Time.deltaTime);
                 xpRewardText.text = "+" + rewardTemp.ToString("F0");
