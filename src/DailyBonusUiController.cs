@@ -40,9 +40,8 @@ public class DailyBonusUiController : MonoBehaviour
             for (int i = 0; i < 7; i++)
             {
                 RewardImages[i].interactable = false;
-                RewardImages[i].gameObject.transform.GetChild(1).transform.gameObject.GetComponent<Text>().
-                    text = "X" + RewardAmount[i];
-                print("name is :" + RewardImages[i].gameObject.transform.GetChild(1).transform.gameObject.name);
+                RewardImages[i].transform.GetChild(1).GetComponent<Text>().text = "X" + RewardAmount[i];
+                print("name is :" + RewardImages[i].transform.GetChild(1).name);
             }
 
             // Days already claimed in this cycle (0..6) get their collected mark; a value of 3
@@ -51,7 +50,7 @@ public class DailyBonusUiController : MonoBehaviour
             {
                 for (int i = 0; i < TempCurrentGift; i++)
                 {
-                    RewardImages[i].gameObject.transform.GetChild(0).transform.gameObject.SetActive(true);
+                    RewardImages[i].transform.GetChild(0).gameObject.SetActive(true);
                 }
             }
 
@@ -85,7 +84,7 @@ public class DailyBonusUiController : MonoBehaviour
 
         refCheckDailyBonus.RewardCollected(RewardAmount[0]);
 
-        RewardImages[0].gameObject.transform.GetChild(0).transform.gameObject.SetActive(true);
+        RewardImages[0].transform.GetChild(0).gameObject.SetActive(true);
         // The button is disabled here so the same reward can't be claimed twice while the popup
         // stays open.
         RewardImages[0].interactable = false;
@@ -98,7 +97,7 @@ public class DailyBonusUiController : MonoBehaviour
     {
         refCheckDailyBonus.RewardCollected(RewardAmount[1]);
 
-        RewardImages[1].gameObject.transform.GetChild(0).transform.gameObject.SetActive(true);
+        RewardImages[1].transform.GetChild(0).gameObject.SetActive(true);
         RewardImages[1].interactable = false;
         ShowCoins_Effect_And_Sound(1);
     }
@@ -106,28 +105,28 @@ public class DailyBonusUiController : MonoBehaviour
     {
         refCheckDailyBonus.RewardCollected(RewardAmount[2]);
 
-        RewardImages[2].gameObject.transform.GetChild(0).transform.gameObject.SetActive(true);
+        RewardImages[2].transform.GetChild(0).gameObject.SetActive(true);
         RewardImages[2].interactable = false;
         ShowCoins_Effect_And_Sound(2);
     }
     public void RewardCollected_Day4()
     {
         refCheckDailyBonus.RewardCollected(RewardAmount[3]);
-        RewardImages[3].gameObject.transform.GetChild(0).transform.gameObject.SetActive(true);
+        RewardImages[3].transform.GetChild(0).gameObject.SetActive(true);
         RewardImages[3].interactable = false;
         ShowCoins_Effect_And_Sound(3);
     }
     public void RewardCollected_Day5()
     {
         refCheckDailyBonus.RewardCollected(RewardAmount[4]);
-        RewardImages[4].gameObject.transform.GetChild(0).transform.gameObject.SetActive(true);
+        RewardImages[4].transform.GetChild(0).gameObject.SetActive(true);
         RewardImages[4].interactable = false;
         ShowCoins_Effect_And_Sound(4);
     }
     public void RewardCollected_Day6()
     {
         refCheckDailyBonus.RewardCollected(RewardAmount[5]);
-        RewardImages[5].gameObject.transform.GetChild(0).transform.gameObject.SetActive(true);
+        RewardImages[5].transform.GetChild(0).gameObject.SetActive(true);
         RewardImages[5].interactable = false;
         ShowCoins_Effect_And_Sound(5);
 
@@ -135,7 +134,7 @@ public class DailyBonusUiController : MonoBehaviour
     public void RewardCollected_Day7()
     {
         refCheckDailyBonus.RewardCollected(RewardAmount[6]);
-        RewardImages[6].gameObject.transform.GetChild(0).transform.gameObject.SetActive(true);
+        RewardImages[6].transform.GetChild(0).gameObject.SetActive(true);
         RewardImages[6].interactable = false;
 
         ShowCoins_Effect_And_Sound(6);
@@ -146,7 +145,7 @@ public class DailyBonusUiController : MonoBehaviour
         GameObject tempGamerobj = Instantiate(CoinsEffect);
         // Passing false keeps the effect's local layout relative to the button instead of its
         // world position.
-        tempGamerobj.transform.SetParent(RewardImages[id].gameObject.transform, false);
+        tempGamerobj.transform.SetParent(RewardImages[id].transform, false);
 
         AudioSource.PlayClipAtPoint(CoinSound, Camera.main.transform.position);
 

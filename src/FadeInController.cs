@@ -25,6 +25,6 @@ public class FadeInController : MonoBehaviour {
             yield return null;
         }
 
-        GetComponent<FadeInController>().enabled = false;
+        enabled = false;
     }
 }

@@ -24,6 +24,6 @@ public class FadeOutController : MonoBehaviour {
             yield return null;
         }
 
-        GetComponent<FadeOutController>().enabled = false;
+        enabled = false;
     }
 }

@@ -79,7 +79,7 @@ public class GameController : MonoBehaviour {
 		// Scans every level entry and keeps the values of the one named "xp_" plus the saved
 		// level, e.g. "xp_3" at level 3. With no match, xpNeeded and levelNo keep their old
 		// values.
-		for (int i = 0, count = rootNode.ChildNodes.Count; i <= count - 1; ++i) {
+		for (int i = 0; i < rootNode.ChildNodes.Count; i++) {
 			XmlNode levelNode = rootNode.ChildNodes.Item(i);
 			if(levelNode.Name.Equals("xp_" + PlayerPrefs.GetInt("curr_lvl").ToString())) {
 				for (int j = 0; j < levelNode.ChildNodes.Count; j++	){
@@ -199,7 +199,6 @@ public class GameController : MonoBehaviour {
 	void Start () {
         print(PlayerPrefs.GetInt(PlayerPrefs.GetString("GPSeason") + PlayerPrefs.GetString("GPSeries") + "_LevelComp") + "koi msg likh do");
 
-        GameConstants gcObj = new GameConstants();
 		setDefaultGamePrefs ();
 
 		// The level table has to be loaded before the "xp" refresh below, or nextTargetXp is 0.

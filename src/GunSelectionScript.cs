@@ -100,7 +100,7 @@ public class GunSelectionScript : MonoBehaviour {
                 btn.GetComponent<Image>().sprite = ButtonsColor[0];
                 btn.GetComponentInChildren<Text>().text = "Not Available";
 
-                btn.GetComponent<Button>().interactable = false;
+                btn.interactable = false;
             }
         }
     }
@@ -214,7 +214,7 @@ public class GunSelectionScript : MonoBehaviour {
         {
             // Scaled time drives this, so a timeScale of 0 would stall the countdown. DisableThis
             // sets timeScale back to 1 only after the countdown ends.
-            temp = Mathf.MoveTowards(temp, 0, 1 * Time.deltaTime);
+            temp = Mathf.MoveTowards(temp, 0, Time.deltaTime);
 
             tempLoadingCountDown= (int)temp;
             if (tempLoadingCountDown == 0)

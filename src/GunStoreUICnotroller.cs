@@ -419,8 +419,7 @@ public class GunStoreUICnotroller : MonoBehaviour
 	public void OpenEarnedCash ()
 	{
 		DisableAll ();
-		int newAmount;
-		newAmount = PlayerPrefs.GetInt ("total_cash");
+		int newAmount = PlayerPrefs.GetInt ("total_cash");
 		PlayerPrefs.SetInt ("total_cash", newAmount + 500);
 		UpdateCashText ();
 		EarnedCash.SetActive (true);

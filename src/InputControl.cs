@@ -709,8 +709,7 @@ public class InputControl : MonoBehaviour
         // Curve example: input 0.5 gives 0.25*0.5*2 = 0.25 per 60fps frame, input 1 gives 1, so
         // small stick moves are damped and full deflection passes through. The sign of input is
         // kept.
-        var AInput = 0.25f * input * (Mathf.Abs(input) * 4) * Time.smoothDeltaTime * 60;
-        return AInput;
+        return 0.25f * input * (Mathf.Abs(input) * 4) * Time.smoothDeltaTime * 60;
 
     }
 }

@@ -11,7 +11,7 @@ public class PlayerPositionSwitcher : MonoBehaviour {
 		// randomPoints array throws here.
 		int i = Random.Range (0, randomPoints.Length);
 		transform.position = randomPoints [i].position;
-		transform.localEulerAngles = new Vector3(randomPoints[i].localEulerAngles.x,randomPoints[i].localEulerAngles.y,randomPoints[i].localEulerAngles.z);
+		transform.localEulerAngles = randomPoints[i].localEulerAngles;
 	
 	}
 

@@ -75,7 +75,7 @@ public class XPPopupHandler : MonoBehaviour {
             PlayerPrefs.SetInt("Level", Constants.currentLevel);
 
             levelText.text = "RANK " + Constants.currentLevel.ToString();
-            xpValueText.text = "0" + "/" + Constants.GetRequiredXP().ToString();
+            xpValueText.text = "0/" + Constants.GetRequiredXP().ToString();
 
             PlayerPrefs.SetInt("XP", 0);
             xpBar.fillAmount = 0;
