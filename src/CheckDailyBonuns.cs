@@ -18,14 +18,14 @@ public class CheckDailyBonuns : MonoBehaviour
     {
         // Local time. It is stored with DateTime.ToString and parsed back with Convert.ToDateTime,
         // and both use the current culture.
-        System.DateTime tempDate = System.DateTime.Now;
+        System.DateTime now = System.DateTime.Now;
         // "HasLogin" is written only in RewardCollected, so the popup opens on every start until
         // the first reward is claimed.
         if (!PlayerPrefs.HasKey("HasLogin"))
         {
             print("user has login first time");
 
-            PlayerPrefs.SetString("LoginDayTime", tempDate.ToString());
+            PlayerPrefs.SetString("LoginDayTime", now.ToString());
             
             print("use is login first time . give reward");
             
@@ -38,15 +38,15 @@ public class CheckDailyBonuns : MonoBehaviour
 
             print("pprevious time is :  " + System.Convert.ToDateTime(PlayerPrefs.GetString("LoginDayTime")));
 
-            System.TimeSpan diff1 = tempDate - System.Convert.ToDateTime(PlayerPrefs.GetString("LoginDayTime"));
+            System.TimeSpan sinceLastLogin = now - System.Convert.ToDateTime(PlayerPrefs.GetString("LoginDayTime"));
 
 
-            print("time difference is : " + diff1.Hours + " dfsd" +diff1.TotalHours + "days : " + diff1.TotalDays);
+            print("time difference is : " + sinceLastLogin.Hours + " dfsd" +sinceLastLogin.TotalHours + "days : " + sinceLastLogin.TotalDays);
 
 
             // TotalDays > 1 is the same test as TotalHours > 24, so a gap of exactly 24 hours or
             // less shows nothing.
-            if (diff1.TotalHours > 24 || diff1.TotalDays > 1)
+            if (sinceLastLogin.TotalHours > 24 || sinceLastLogin.TotalDays > 1)
             {
                 print("it is login after 24 hours");
                 ShowDailyBonusPopUp();
@@ -92,9 +92,9 @@ public class CheckDailyBonuns : MonoBehaviour
 
     public int CurrentGiftStatus()
     {
-        int tempCurrentGiftcollected =  PlayerPrefs.GetInt("CurrentGiftCollected" , 0);
-        print("current gift status is : " + tempCurrentGiftcollected);
-        return tempCurrentGiftcollected;
+        int currentGift =  PlayerPrefs.GetInt("CurrentGiftCollected" , 0);
+        print("current gift status is : " + currentGift);
+        return currentGift;
         
     }
 
@@ -103,15 +103,15 @@ public class CheckDailyBonuns : MonoBehaviour
 
         PlayerPrefs.SetInt("HasLogin" , 0); // this is use to check whether daily bonus has been collected or not
 
-        int TempcurrentGift = PlayerPrefs.GetInt("CurrentGiftCollected", 0);
-        PlayerPrefs.SetInt("CurrentGiftCollected", TempcurrentGift + 1);
+        int currentGift = PlayerPrefs.GetInt("CurrentGiftCollected", 0);
+        PlayerPrefs.SetInt("CurrentGiftCollected", currentGift + 1);
 
 
         GetComponent<GameController>().UpdateCash(reward);
 
         // The index wraps after the seventh claim: a stored value of 6 was just written as 7 and
         // is reset here to 0.
-        if (TempcurrentGift >= 6)
+        if (currentGift >= 6)
         {
             PlayerPrefs.SetInt("CurrentGiftCollected", 0);
         }
@@ -122,8 +122,8 @@ public class CheckDailyBonuns : MonoBehaviour
 
     public void ResetTime()
     {
-        System.DateTime tempDate = System.DateTime.Now;
+        System.DateTime now = System.DateTime.Now;
 
-        PlayerPrefs.SetString("LoginDayTime", tempDate.ToString());
+        PlayerPrefs.SetString("LoginDayTime", now.ToString());
     }
 }

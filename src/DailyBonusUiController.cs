@@ -33,7 +33,7 @@ public class DailyBonusUiController : MonoBehaviour
         if (refCheckDailyBonus != null)
         {
 
-            int TempCurrentGift = refCheckDailyBonus.CurrentGiftStatus();
+            int currentGift = refCheckDailyBonus.CurrentGiftStatus();
 
             // Assumes at least seven entries in both RewardImages and RewardAmount, matched by
             // index. Child 1 of each button holds the amount Text and child 0 the collected mark.
@@ -46,9 +46,9 @@ public class DailyBonusUiController : MonoBehaviour
 
             // Days already claimed in this cycle (0..6) get their collected mark; a value of 3
             // marks days 1 to 3.
-            if (TempCurrentGift != 0)
+            if (currentGift != 0)
             {
-                for (int i = 0; i < TempCurrentGift; i++)
+                for (int i = 0; i < currentGift; i++)
                 {
                     RewardImages[i].transform.GetChild(0).gameObject.SetActive(true);
                 }
@@ -142,25 +142,25 @@ public class DailyBonusUiController : MonoBehaviour
 
     public void ShowCoins_Effect_And_Sound(int id)
     {
-        GameObject tempGamerobj = Instantiate(CoinsEffect);
+        GameObject effect = Instantiate(CoinsEffect);
         // Passing false keeps the effect's local layout relative to the button instead of its
         // world position.
-        tempGamerobj.transform.SetParent(RewardImages[id].transform, false);
+        effect.transform.SetParent(RewardImages[id].transform, false);
 
         AudioSource.PlayClipAtPoint(CoinSound, Camera.main.transform.position);
 
         print("particle has been shown");
 
-        Destroy(tempGamerobj, 3);
+        Destroy(effect, 3);
     }
 
 
     public void ActiveRewardImage()
     {
-        int TempCurrentGift = refCheckDailyBonus.CurrentGiftStatus();
+        int currentGift = refCheckDailyBonus.CurrentGiftStatus();
         // Only the next unclaimed day becomes clickable. The counter stays in 0..6, so it always
         // indexes one of the seven buttons.
-        RewardImages[TempCurrentGift].interactable = true;
+        RewardImages[currentGift].interactable = true;
     }
 
 

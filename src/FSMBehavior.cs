@@ -93,9 +93,9 @@ public class FSMBehavior : MonoBehaviour
     public float offset, offsetx;
     bool showHealth;
 
-    Vector3 temp;
-    Vector3 tempPos;
-    Rect tempRect;
+    Vector3 barWorldPos;
+    Vector3 barScreenPos;
+    Rect barRect;
 
     void Awake()
     {
@@ -441,35 +441,35 @@ public class FSMBehavior : MonoBehaviour
             if (offsetx > -0.2f) offsetx = -0.2f;
         }
 
-        temp = new Vector3(transform.position.x - offsetx, transform.position.y + offset, transform.position.z);
-        tempPos = Camera.main.WorldToScreenPoint(temp);
+        barWorldPos = new Vector3(transform.position.x - offsetx, transform.position.y + offset, transform.position.z);
+        barScreenPos = Camera.main.WorldToScreenPoint(barWorldPos);
         // Screen points have a bottom-left origin and GUI uses top-left, so y is flipped.
-        tempPos = new Vector3(tempPos.x, Screen.height - tempPos.y, tempPos.z);
-        tempRect = new Rect(tempPos, new Vector2(100, 10));
+        barScreenPos = new Vector3(barScreenPos.x, Screen.height - barScreenPos.y, barScreenPos.z);
+        barRect = new Rect(barScreenPos, new Vector2(100, 10));
 
         GUI.color = fillBGColor;
-        GUI.DrawTexture(tempRect, healthFull);
+        GUI.DrawTexture(barRect, healthFull);
 
-        temp = new Vector3(transform.position.x - offsetx, transform.position.y + offset, transform.position.z);
-        tempPos = Camera.main.WorldToScreenPoint(temp);
-        tempPos = new Vector3(tempPos.x, Screen.height - tempPos.y, tempPos.z);
+        barWorldPos = new Vector3(transform.position.x - offsetx, transform.position.y + offset, transform.position.z);
+        barScreenPos = Camera.main.WorldToScreenPoint(barWorldPos);
+        barScreenPos = new Vector3(barScreenPos.x, Screen.height - barScreenPos.y, barScreenPos.z);
         // Bar width is the share of starting health left, over the 100 px background.
-        tempRect = new Rect(tempPos, new Vector2(TotalHealth / startHealth * 100, 10));
+        barRect = new Rect(barScreenPos, new Vector2(TotalHealth / startHealth * 100, 10));
 
         GUI.color = fillColor;
-        GUI.DrawTexture(tempRect, healthEmpty);
+        GUI.DrawTexture(barRect, healthEmpty);
     }
 
     IEnumerator HideHealthBar()
     {
-        float temp = 1;
+        float alpha = 1;
         // Alpha fades from 1 to 0 over 2 seconds (0.5 per second), then there is a 3-second wait.
         // Each hit starts another copy, and copies run side by side.
         for (float t = 0; t < 1; t += Time.deltaTime * 0.5f)
         {
-            temp = Mathf.Lerp(1, 0, t);
-            fillColor = new Color(Color.red.r, Color.red.g, Color.red.b, temp);
-            fillBGColor = new Color(Color.gray.r, Color.gray.g, Color.gray.b, temp);
+            alpha = Mathf.Lerp(1, 0, t);
+            fillColor = new Color(Color.red.r, Color.red.g, Color.red.b, alpha);
+            fillBGColor = new Color(Color.gray.r, Color.gray.g, Color.gray.b, alpha);
             yield return null;
         }
         yield return new WaitForSeconds(3);

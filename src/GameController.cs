@@ -173,9 +173,9 @@ public class GameController : MonoBehaviour {
 				currentXp = PlayerPrefs.GetInt ("curr_xp");
 
 				setHeaderUI ("lvl", 1);
-				TextAsset curr = Resources.Load ("CustomData/PlayerLevels") as TextAsset;
+				TextAsset levelTable = Resources.Load ("CustomData/PlayerLevels") as TextAsset;
 				// Runs after the level is raised, because the lookup uses the saved "curr_lvl".
-				readingXmlData (curr.text);
+				readingXmlData (levelTable.text);
 				nextTargetXp = xpNeeded;
 				xpText.text = currentXp.ToString () + "/" + nextTargetXp.ToString ();
 				xpBar.fillAmount = currentXp * 1f / nextTargetXp;
@@ -202,8 +202,8 @@ public class GameController : MonoBehaviour {
 		setDefaultGamePrefs ();
 
 		// The level table has to be loaded before the "xp" refresh below, or nextTargetXp is 0.
-		TextAsset curr = Resources.Load ("CustomData/PlayerLevels") as TextAsset;
-		readingXmlData (curr.text);
+		TextAsset levelTable = Resources.Load ("CustomData/PlayerLevels") as TextAsset;
+		readingXmlData (levelTable.text);
 
 		// An empty name matches no task, so this hides every task panel.
 		OpenTask (string.Empty);
@@ -395,16 +395,16 @@ public class GameController : MonoBehaviour {
 		foreach (var t in Tasks) {
 			
 			if (t.name == name){
-				CanvasGroup con = t.GetComponent<CanvasGroup>();
-				con.alpha = 1;
-				con.interactable = true;
-				con.blocksRaycasts = true;					
+				CanvasGroup group = t.GetComponent<CanvasGroup>();
+				group.alpha = 1;
+				group.interactable = true;
+				group.blocksRaycasts = true;					
 			}
 			else{
-				CanvasGroup con = t.GetComponent<CanvasGroup>();
-				con.alpha = 0;
-				con.interactable = false;
-				con.blocksRaycasts = false;
+				CanvasGroup group = t.GetComponent<CanvasGroup>();
+				group.alpha = 0;
+				group.interactable = false;
+				group.blocksRaycasts = false;
 			}
 		}
 
@@ -418,7 +418,7 @@ public class GameController : MonoBehaviour {
 	public void OpenMenu (string name){
 		foreach (var t in Menues) {
 			if (t.name == name){
-				CanvasGroup icc = t.GetComponent<CanvasGroup>();
+				CanvasGroup group = t.GetComponent<CanvasGroup>();
                 if (t.name == "StorePage")
                 {
                     UserName.text = "Weapon Loadout";
@@ -437,16 +437,16 @@ public class GameController : MonoBehaviour {
                 }
                 // Only one fade-in and one fade-out are tracked. A later call replaces the earlier
                 // targets.
-                currentAlphaObj = icc;
+                currentAlphaObj = group;
 				nextTargetAlpha = 1;
-				icc.interactable = true;
-				icc.blocksRaycasts = true;
+				group.interactable = true;
+				group.blocksRaycasts = true;
 			}else if (t.GetComponent<CanvasGroup>().alpha == 1){
-				CanvasGroup icc = t.GetComponent<CanvasGroup>();
-				preAlphaObj = icc;
+				CanvasGroup group = t.GetComponent<CanvasGroup>();
+				preAlphaObj = group;
 				preTargetAlpha = 0;
-				icc.interactable = false;
-				icc.blocksRaycasts = false;				
+				group.interactable = false;
+				group.blocksRaycasts = false;				
 			}
 		}
 	}

@@ -400,24 +400,24 @@ public class GamePlayController : MonoBehaviour
     {
         if (gameStatus.Equals("paused"))
         {
-            GameObject yo = Instantiate(LoadingObj);
-            yo.name = "Loading...";
+            GameObject loading = Instantiate(LoadingObj);
+            loading.name = "Loading...";
             if (action.Equals("replay"))
             {
                 // Play time accumulates across sessions. A stored 300 plus 45.5 s in this level
                 // gives 345.5.
                 PlayerPrefs.SetFloat("Timer", PlayerPrefs.GetFloat("Timer") + Time.timeSinceLevelLoad);
-                yo.GetComponent<IM_Loading>().levelName(Application.loadedLevelName);
+                loading.GetComponent<IM_Loading>().levelName(Application.loadedLevelName);
             }
             else if (action.Equals("main"))
             {
                 PlayerPrefs.SetFloat("Timer", PlayerPrefs.GetFloat("Timer") + Time.timeSinceLevelLoad);
-                yo.GetComponent<IM_Loading>().levelName("Main");
+                loading.GetComponent<IM_Loading>().levelName("Main");
                 PlayerPrefs.SetString("GameStatus", "NONE");
             }
 
             // Passing false keeps the prefab's UI layout instead of its world position.
-            yo.gameObject.transform.SetParent(CanvasObj.transform, false);
+            loading.gameObject.transform.SetParent(CanvasObj.transform, false);
 
         }
         else if (gameStatus.Equals("gameover") || gameStatus.Equals("gameup"))

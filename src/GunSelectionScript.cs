@@ -51,8 +51,8 @@ public class GunSelectionScript : MonoBehaviour {
     #endregion Public Refrences
 
     #region Private References
-    Color tempColor;
-    private int tempLoadingCountDown = 5;
+    Color labelColor;
+    private int shownCountDown = 5;
 
     #endregion Private Refrences
 
@@ -76,7 +76,7 @@ public class GunSelectionScript : MonoBehaviour {
             GunSelectionPanel.SetActive(true);
             // The label color is captured only on this branch; on the first-run branch it keeps
             // its default value, and UpdateButtonsColor later writes that value back.
-            tempColor = Buttons[0].GetComponentInChildren<Text>().color;
+            labelColor = Buttons[0].GetComponentInChildren<Text>().color;
         }
 
         UpdateSprite();
@@ -206,24 +206,24 @@ public class GunSelectionScript : MonoBehaviour {
 
         // The counter runs down from 6 at one unit per second, and the cast truncates it. For
         // example, 5.9 shows "5", and the last second shows "Let's Go".
-        float temp = 6;
+        float countDown = 6;
 
         LoadingPanel.SetActive(true);
 
-        while (temp > 0)
+        while (countDown > 0)
         {
             // Scaled time drives this, so a timeScale of 0 would stall the countdown. DisableThis
             // sets timeScale back to 1 only after the countdown ends.
-            temp = Mathf.MoveTowards(temp, 0, Time.deltaTime);
+            countDown = Mathf.MoveTowards(countDown, 0, Time.deltaTime);
 
-            tempLoadingCountDown= (int)temp;
-            if (tempLoadingCountDown == 0)
+            shownCountDown= (int)countDown;
+            if (shownCountDown == 0)
             {
                 LoadingCounter.text = "Let's Go";
             }
             else
             {
-                LoadingCounter.text = tempLoadingCountDown.ToString();
+                LoadingCounter.text = shownCountDown.ToString();
             }
             yield return null;
         }
@@ -322,7 +322,7 @@ public class GunSelectionScript : MonoBehaviour {
                 else {
                     Buttons[0].GetComponent<Image>().sprite = ButtonsColor[1];
                     Buttons[0].GetComponentInChildren<Text>().text = "Select Gun";
-                    Buttons[0].GetComponentInChildren<Text>().color = tempColor;
+                    Buttons[0].GetComponentInChildren<Text>().color = labelColor;
                 }
                 break;
             case "MP5":
@@ -336,7 +336,7 @@ public class GunSelectionScript : MonoBehaviour {
                 else {
                     Buttons[1].GetComponent<Image>().sprite = ButtonsColor[1];
                     Buttons[1].GetComponentInChildren<Text>().text = "Select Gun";
-                    Buttons[1].GetComponentInChildren<Text>().color = tempColor;
+                    Buttons[1].GetComponentInChildren<Text>().color = labelColor;
                 }
 
 
@@ -352,7 +352,7 @@ public class GunSelectionScript : MonoBehaviour {
                 else {
                     Buttons[2].GetComponent<Image>().sprite = ButtonsColor[1];
                     Buttons[2].GetComponentInChildren<Text>().text = "Select Gun";
-                    Buttons[2].GetComponentInChildren<Text>().color = tempColor;
+                    Buttons[2].GetComponentInChildren<Text>().color = labelColor;
                 }
 
                 break;
@@ -367,7 +367,7 @@ public class GunSelectionScript : MonoBehaviour {
                 else {
                     Buttons[3].GetComponent<Image>().sprite = ButtonsColor[1];
                     Buttons[3].GetComponentInChildren<Text>().text = "Select Gun";
-                    Buttons[3].GetComponentInChildren<Text>().color = tempColor;
+                    Buttons[3].GetComponentInChildren<Text>().color = labelColor;
                 }
                 break;
         }

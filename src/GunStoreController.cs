@@ -100,12 +100,12 @@ public class GunStoreController : MonoBehaviour {
 
     public void ConsumeGrenade() {
 
-        int tempGrenadeLeft = GetGrenadeCount();
-        tempGrenadeLeft -= 1;
+        int grenadesLeft = GetGrenadeCount();
+        grenadesLeft -= 1;
 
         // Consuming a grenade never takes the count below 0, even when it is already 0.
-        if (tempGrenadeLeft > 0) {
-            PlayerPrefs.SetInt("GrenadeCount", tempGrenadeLeft);
+        if (grenadesLeft > 0) {
+            PlayerPrefs.SetInt("GrenadeCount", grenadesLeft);
 
         }
         else {

@@ -145,18 +145,18 @@ public class GunStoreUICnotroller : MonoBehaviour
 			// Worked example: 125.4 seconds gives min 2 and secs 5, which shows as "02:05".
 			float min = Mathf.Floor (RemainingTime / 60);
 			float secs = Mathf.Floor (RemainingTime % 60);
-			string temp = string.Empty;
+			string timer = string.Empty;
 			if (Mathf.Round (min) >= 0 && Mathf.Round (min) < 10) {
-				temp = "0" + Mathf.Round (min);
+				timer = "0" + Mathf.Round (min);
 			} else {
-				temp = "" + Mathf.Round (min);
+				timer = "" + Mathf.Round (min);
 			}
 			if (Mathf.Round (secs) >= 0 && Mathf.Round (secs) < 10) {
-				temp += ":0" + Mathf.Round (secs);
+				timer += ":0" + Mathf.Round (secs);
 			} else {
-				temp = temp + ":" + Mathf.Round (secs);
+				timer = timer + ":" + Mathf.Round (secs);
 			}
-			UpdateAllText (item.GunName, temp);
+			UpdateAllText (item.GunName, timer);
 		}
 		UpdateGrenadeText (GunStoreController.Instance.GetGrenadeCount ());
 	}
@@ -247,8 +247,8 @@ public class GunStoreUICnotroller : MonoBehaviour
 	void Instance_OnRewardedVideoCallBack (RewardVideoResults _result, RewardType _rewardType, int _valueOfReward)
 	{
 		if (_rewardType == RewardType.Grenades && _result == RewardVideoResults.Finished) {
-			int tempToPut = GunStoreController.Instance.GetGrenadeCount ();
-			PlayerPrefs.SetInt ("GrenadeCount", 5 + tempToPut);
+			int grenadeCount = GunStoreController.Instance.GetGrenadeCount ();
+			PlayerPrefs.SetInt ("GrenadeCount", 5 + grenadeCount);
 			FindObjectOfType<GunStoreUICnotroller> ().UpdateAll ();
 		}
 		if (AdsManager.Instance) {

@@ -73,7 +73,7 @@ public class InGameController : MonoBehaviour {
 	}
 	public void ChangeWeapon()
 	{
-		string NextGunName = inputcontroller.GetNextGunNumber ();
+		string NextGunName = inputcontroller.GetNextGunName ();
 		for (int i = 0; i < playerweapons.weaponOrder.Length; i++) {
 			if(playerweapons.weaponOrder[i].gameObject.name.Equals(NextGunName))
 			{

@@ -404,7 +404,7 @@ public class InputControl : MonoBehaviour
         return Gunno;
     }
 
-    public string GetNextGunNumber()
+    public string GetNextGunName()
     {
         activeGunIndex++;
 

@@ -37,8 +37,8 @@ public class XPPopupHandler : MonoBehaviour {
     IEnumerator ShowXPReward()
     {
         yield return new WaitForSeconds(0.75f);
-        float tempVal = PlayerPrefs.GetInt("XP");
-        float rewardTemp = xpReward;
+        float countedXp = PlayerPrefs.GetInt("XP");
+        float rewardLeft = xpReward;
 
         // Decides once up front; a reward large enough to fill the bar raises the rank a single
         // time, and any leftover is counted into the new rank.
@@ -57,14 +57,14 @@ public class XPPopupHandler : MonoBehaviour {
                 }
 
                 // 200 XP per second, e.g. 300 XP takes 1.5 seconds and plays one tick per frame.
-                tempVal = Mathf.MoveTowards(tempVal, Constants.GetRequiredXP(), 200 * Time.deltaTime);
-                xpValToShow = (int)tempVal;
+                countedXp = Mathf.MoveTowards(countedXp, Constants.GetRequiredXP(), 200 * Time.deltaTime);
+                xpValToShow = (int)countedXp;
 
                 xpValueText.text = xpValToShow.ToString() + "/" + Constants.GetRequiredXP().ToString();
                 xpBar.fillAmount = (float)xpValToShow / Constants.GetRequiredXP();
 
-                rewardTemp = Mathf.MoveTowards(rewardTemp, 0, 200 * Time.deltaTime);
-                xpRewardText.text = "+" + rewardTemp.ToString("F0"); 
+                rewardLeft = Mathf.MoveTowards(rewardLeft, 0, 200 * Time.deltaTime);
+                xpRewardText.text = "+" + rewardLeft.ToString("F0"); 
                 yield return null;
             }
 
@@ -80,7 +80,7 @@ public class XPPopupHandler : MonoBehaviour {
             PlayerPrefs.SetInt("XP", 0);
             xpBar.fillAmount = 0;
 
-            tempVal = 0;
+            countedXp = 0;
 
             while (xpValToShow != targetXPVal)
             {
@@ -89,14 +89,14 @@ public class XPPopupHandler : MonoBehaviour {
                     GameManager.Instance.GetComponent<AudioSource>().PlayOneShot(typeClip);
                 }
 
-                tempVal = Mathf.MoveTowards(tempVal, targetXPVal, 200 * Time.deltaTime);
-                xpValToShow = (int)tempVal;
+                countedXp = Mathf.MoveTowards(countedXp, targetXPVal, 200 * Time.deltaTime);
+                xpValToShow = (int)countedXp;
 
                 xpValueText.text = xpValToShow.ToString() + "/" + Constants.GetRequiredXP().ToString();
                 xpBar.fillAmount = (float)xpValToShow / Constants.GetRequiredXP();
 
-                rewardTemp = Mathf.MoveTowards(rewardTemp, 0, 200 * Time.deltaTime);
-                xpRewardText.text = "+" + rewardTemp.ToString("F0");
+                rewardLeft = Mathf.MoveTowards(rewardLeft, 0, 200 * Time.deltaTime);
+                xpRewardText.text = "+" + rewardLeft.ToString("F0");
                 yield return null;
             }
         }
@@ -113,14 +113,14 @@ public class XPPopupHandler : MonoBehaviour {
                     GameManager.Instance.GetComponent<AudioSource>().PlayOneShot(typeClip);
                 }
 
-                tempVal = Mathf.MoveTowards(tempVal, targetXPVal, 200 * Time.deltaTime);
-                xpValToShow = (int)tempVal;
+                countedXp = Mathf.MoveTowards(countedXp, targetXPVal, 200 * Time.deltaTime);
+                xpValToShow = (int)countedXp;
 
                 xpValueText.text = xpValToShow.ToString() + "/" + Constants.GetRequiredXP().ToString();
                 xpBar.fillAmount = (float)xpValToShow / Constants.GetRequiredXP();
 
-                rewardTemp = Mathf.MoveTowards(rewardTemp, 0, 200 * Time.deltaTime);
-                xpRewardText.text = "+" + rewardTemp.ToString("F0");
+                rewardLeft = Mathf.MoveTowards(rewardLeft, 0, 200 * Time.deltaTime);
+                xpRewardText.text = "+" + rewardLeft.ToString("F0");
                 yield return null;
             }
         }
