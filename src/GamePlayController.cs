@@ -160,7 +160,7 @@ public class GamePlayController : MonoBehaviour
             float minutes = Mathf.FloorToInt(time / 60);
             float hours = Mathf.FloorToInt(minutes / 60);
             float seconds = Mathf.FloorToInt(time - minutes * 60);
-            GameTimerTxt.text = string.Format("{00:00}:{01:0}:{02:00}", hours, minutes, seconds);
+            GameTimerTxt.text = string.Format("{0:00}:{1:0}:{2:00}", hours, minutes, seconds);
             // The game ends once under one second remains. Clearing isGameStarted stops the
             // countdown, so OnGameOver starts only once.
             if (time < 1)

@@ -43,7 +43,7 @@ public class GunSkinUI : MonoBehaviour {
         public Texture[] SkinTexture;
     }
     public GunsTextures[] gunsTexture;
-    public UnityEngine.UI.Button[] gunButtons;
+    public Button[] gunButtons;
 
 
 

@@ -84,7 +84,7 @@ public class GunStoreController : MonoBehaviour {
 
     void SetInitailReferneces() {
 
-        foreach (GunStoreController.GunStats gnStat in AllGunsStat) {
+        foreach (GunStats gnStat in AllGunsStat) {
 
             // The "_Time" key marks first setup: a gun without it starts at 0 seconds with the
             // skin state "NON" (not owned).
@@ -130,7 +130,7 @@ public class GunStoreController : MonoBehaviour {
 
         int skinCost = 0;
 
-        foreach (GunStoreController.GunStats gnStat in AllGunsStat) {
+        foreach (GunStats gnStat in AllGunsStat) {
 
             if (gnStat.GunName.Equals(GunName)) {
 
