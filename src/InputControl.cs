@@ -237,7 +237,7 @@ public class InputControl : MonoBehaviour
     public GameObject ShootButton, grenadeButton;
     public Button autoAimBtn;
     public string CurrentGunName = "non";
-    Transform tempTransform;
+    Transform currentPoint;
     [HideInInspector] public bool changePoint=false,isAutoAim=true;
     bool firstTime;
     // In Game Weapon Zoom Change
@@ -422,11 +422,11 @@ public class InputControl : MonoBehaviour
     {
         // Equals on a Transform compares by reference. Asking again for the current cover point
         // does nothing, so the move is not restarted.
-        if (point.Equals(tempTransform))
+        if (point.Equals(currentPoint))
         {
             return;
         }
-        tempTransform = point;
+        currentPoint = point;
         changePoint = true;
         // Zoom is dropped before moving so the player does not travel while scoped.
         if (zoomHold)
