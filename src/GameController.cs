@@ -176,9 +176,6 @@ public class GameController : MonoBehaviour {
 				TextAsset levelTable = Resources.Load ("CustomData/PlayerLevels") as TextAsset;
 				// Runs after the level is raised, because the lookup uses the saved "curr_lvl".
 				readingXmlData (levelTable.text);
-				nextTargetXp = xpNeeded;
-				xpText.text = currentXp.ToString () + "/" + nextTargetXp.ToString ();
-				xpBar.fillAmount = currentXp * 1f / nextTargetXp;
 				// Redraws XP against the new target, carrying on while the surplus still fills it.
 				setHeaderUI ("xp", 0);
 			}
