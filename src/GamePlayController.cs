@@ -417,7 +417,7 @@ public class GamePlayController : MonoBehaviour
             }
 
             // Passing false keeps the prefab's UI layout instead of its world position.
-            loading.gameObject.transform.SetParent(CanvasObj.transform, false);
+            loading.transform.SetParent(CanvasObj.transform, false);
 
         }
         else if (gameStatus.Equals("gameover") || gameStatus.Equals("gameup"))
